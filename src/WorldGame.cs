@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// The world scene's hub; its fields are set in the scene.
+/// </summary>
+public class WorldGame : MonoBehaviour
+{
+	public static WorldGame Instance = null;
+
+	public WorldPlayer Player;
+	public CameraManager Cam;
+	public WorldHUD HUD;
+	public WorldHUD BowHUD;
+	public GenericHUD GenericHUD;
+	public Minimap Minimap;
+	public Elenna ElennaNPC;
+	public GameObject AduroNPC;
+
+	public Transform PlayerTransform { get { return Player.transform; } }
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	/// <summary>
+	/// Shows gfx while the body is within fDistance of the player, checked every fEvery seconds.
+	/// </summary>
+	public static void HandleCulling(Rigidbody pBody, GameObject pGfx, float fDistance, ref float fTimer, float fEvery)
+	{
+		float fTime = TimeManager.time;
+		if (fTime - fTimer < fEvery)
+			return;
+
+		fTimer = fTime;
+		float fDistSq = (Instance.PlayerTransform.position - pBody.position).sqrMagnitude;
+		bool bVisible = fDistSq <= fDistance * fDistance;
+		if (pGfx.activeSelf != bVisible)
+			pGfx.SetActive(bVisible);
+	}
+
+	/// <summary>
+	/// World input is allowed while the camera takes input.
+	/// </summary>
+	public static bool IsValidInput()
+	{
+		return Instance.Cam.InputEnabled;
+	}
+}

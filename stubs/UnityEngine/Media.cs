@@ -1,0 +1,167 @@
+// Plain stand-in for the engine's API: sound, art assets, renderers, particles, text meshes and
+// Resources. Nothing is heard or drawn: the components only keep their state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAlignment { Left, Center, Right }
+
+	public class AudioClip : Object
+	{
+		public float length = 1;
+	}
+
+	// Plays for its clip's length (over the pitch) of game time, or until stopped when looping.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool loop, mute;
+		bool m_bOn;
+		float m_fEnd;
+		public bool isPlaying => m_bOn && (loop || Time.time < m_fEnd);
+		public void Play() => PlayDelayed(0);
+		public void PlayDelayed(float delay)
+		{
+			if (clip == null) return;
+			m_bOn = true;
+			m_fEnd = Time.time + delay + Length(clip);
+		}
+		public void PlayOneShot(AudioClip c, float volumeScale = 1)
+		{
+			if (c == null) return;
+			if (!isPlaying) m_fEnd = 0;
+			m_bOn = true;
+			m_fEnd = Mathf.Max(m_fEnd, Time.time + Length(c));
+		}
+		public void Stop() => m_bOn = false;
+		float Length(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
+	}
+
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
+	public class Sprite : Object { }
+	public class Font : Object { }
+
+	public class Material : Object
+	{
+		public Texture mainTexture;
+		public Color color = Color.white;
+		public Material() { }
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+		public override string ToString() => text;
+	}
+
+	public static class Resources
+	{
+		static readonly Type[] s_blanks = { typeof(AudioClip), typeof(Texture), typeof(Texture2D), typeof(Sprite), typeof(Material), typeof(AnimationClip), typeof(Font) };
+		internal static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		// Text from the Resources folder beside the program; a blank placeholder for sound and art.
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = systemTypeInstance.FullName + ":" + path;
+			Object o;
+			if (s_loaded.TryGetValue(key, out o) && o) return o;
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			o = null;
+			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+				foreach (string ext in new[] { ".txt", ".json", ".csv", ".bytes" })
+				{
+					string f = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+					if (File.Exists(f)) { o = new TextAsset { name = name, text = File.ReadAllText(f) }; break; }
+				}
+			if (systemTypeInstance == typeof(GameObject)) o = EngineHost.Prefab(name);
+			else if (Array.IndexOf(s_blanks, systemTypeInstance) >= 0)
+			{
+				o = (Object)Activator.CreateInstance(systemTypeInstance == typeof(Texture) ? typeof(Texture2D) : systemTypeInstance);
+				o.name = name;
+			}
+			if (o != null) s_loaded[key] = o;
+			return o;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material sharedMaterial;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		bool m_bOwnMaterial;
+		// As in the engine, the first read makes this renderer its own copy of the shared material.
+		public Material material
+		{
+			get
+			{
+				if (!m_bOwnMaterial)
+				{
+					sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" } : new Material();
+					m_bOwnMaterial = true;
+				}
+				return sharedMaterial;
+			}
+			set { sharedMaterial = value; m_bOwnMaterial = true; }
+		}
+	}
+
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class ParticleSystemRenderer : Renderer { }
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+
+	public class LineRenderer : Renderer
+	{
+		public bool useWorldSpace = true;
+		public float startWidth = 1, endWidth = 1;
+		public Color startColor = Color.white, endColor = Color.white;
+		Vector3[] m_positions = new Vector3[2];
+		public void SetVertexCount(int count) => Array.Resize(ref m_positions, count);
+		public void SetPosition(int index, Vector3 position) => m_positions[index] = position;
+		public Vector3 GetPosition(int index) => m_positions[index];
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+	}
+
+	public class TextMesh : Component
+	{
+		public string text;
+		public Font font;
+		public int fontSize;
+		public float characterSize = 1;
+		public TextAnchor anchor;
+		public TextAlignment alignment;
+		public Color color = Color.white;
+	}
+
+	// Only whether it plays is kept; with children, the systems below it follow.
+	public class ParticleSystem : Component
+	{
+		bool m_bPlaying;
+		public bool isPlaying => m_bPlaying;
+		public void Play(bool withChildren = true) => Set(true, withChildren);
+		public void Stop(bool withChildren = true) => Set(false, withChildren);
+		// No particles are simulated, so there are none to clear.
+		public void Clear(bool withChildren = true) { }
+		void Set(bool on, bool withChildren)
+		{
+			if (!withChildren) { m_bPlaying = on; return; }
+			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_bPlaying = on;
+		}
+	}
+}
