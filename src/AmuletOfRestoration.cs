@@ -28,6 +28,15 @@ public class AmuletOfRestoration : ArtifactBehaviour
 
 	static public void Update()
 	{
+		if (!EnabledRestoration)
+			return;
+		if (lastRestorationTime < 0)
+			lastRestorationTime = TimeManager.time;
+		if (TimeManager.time - lastRestorationTime < value2)
+			return;
+		lastRestorationTime = TimeManager.time;
+		Character pPlayer = WorldGame.Instance.Player.Character;
+		pPlayer.Health = Mathf.Min(pPlayer.Health + value1, pPlayer.MaxHealth);
 	}
 
 }

@@ -18,12 +18,14 @@ public static class GameData
 
 	public static void AddGold(int iAmount, bool giveEurozionEffects = false, bool useBonusMultiplier = false)
 	{
+		if (useBonusMultiplier)
+			iAmount += AmuletOfGold.CalculateIncrease(iAmount) + AmuletOfTheExplorer.CalculateGoldIncrease(iAmount);
 		Add("Gold", iAmount);
 	}
 
 	public static void AddExp(int iAmount)
 	{
-		Add("Exp", iAmount);
+		Add("Exp", iAmount + AmuletOfWisdom.CalculateIncrease(iAmount) + AmuletOfTheExplorer.CalculateXpIncrease(iAmount));
 	}
 
 	public static void AddGems(int iAmount, bool bSync = false)
