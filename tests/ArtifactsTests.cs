@@ -108,11 +108,16 @@ public class ArtifactsTests
 			typeof(EmblemOfTheWall), typeof(EmblemOfTheWolf), typeof(EmblemOfSepron), typeof(EmblemOfTheOak), typeof(EmblemOfTheCastle) })
 		{
 			ArtifactBehaviour pBehaviour = Enable((ArtifactBehaviour)Activator.CreateInstance(tType), 0.5f);
-			Assert.True((bool)tType.GetField("EnabledAbility").GetValue(null));
-			Assert.Equal(0.5f, tType.GetField("value1").GetValue(null));
+			Assert.True((bool)Static(tType, "EnabledAbility"));
+			Assert.Equal(0.5f, Static(tType, "value1"));
 			pBehaviour.DisableArtifactBehaviour();
-			Assert.False((bool)tType.GetField("EnabledAbility").GetValue(null));
+			Assert.False((bool)Static(tType, "EnabledAbility"));
 		}
+	}
+
+	static object Static(Type tType, string strName)
+	{
+		return tType.GetField(strName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
 	}
 
 	// The manager as the scene sets it: a texture, material or inactive effect object per field.
