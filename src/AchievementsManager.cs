@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts the steps of each achievement, saved under its key.
+/// Counts the steps of each achievement, saved under its key, and hands them to the social service.
 /// </summary>
 public class AchievementsManager : MonoBehaviour
 {
@@ -21,5 +21,7 @@ public class AchievementsManager : MonoBehaviour
 	{
 		PlayerPrefs.SetInt("Ach_" + strKey, GetSteps(strKey) + iSteps);
 		PlayerPrefs.Save();
+		if (GameCenterAchievements.Instance != null)
+			GameCenterAchievements.Instance.ReportProgress(strKey);
 	}
 }

@@ -151,6 +151,7 @@ public class AndroidSocialImplementation : MonoBehaviour, SocialImplementation
 		int progressDiff = currProgress - lastProgresssSent;
 		if (progressDiff <= 0) {return;}
 		Log ("ReportAchievementDone - id: " + achievementId + " - progress: " + perc + " - progressDiff: " + progressDiff);
+		PlayGameServices.incrementAchievement(achievementId, progressDiff);
 	}
 	
 	private void UnlockAchievement (string achievementId)
