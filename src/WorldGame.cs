@@ -12,9 +12,12 @@ public class WorldGame : MonoBehaviour
 	public WorldHUD HUD;
 	public WorldHUD BowHUD;
 	public GenericHUD GenericHUD;
+	public UIMagicChestHUD MagicChestHUD;
 	public Minimap Minimap;
 	public Elenna ElennaNPC;
 	public GameObject AduroNPC;
+	[HideInInspector]
+	public AduroMagicChest CurrentMagicChest;
 
 	public Transform PlayerTransform { get { return Player.transform; } }
 
@@ -45,5 +48,15 @@ public class WorldGame : MonoBehaviour
 	public static bool IsValidInput()
 	{
 		return Instance.Cam.InputEnabled;
+	}
+
+	/// <summary>
+	/// A chest may be used while no dialog and no chest view is open.
+	/// </summary>
+	public static bool CanInteractWithChest()
+	{
+		if (DialogsManager.Instance != null && DialogsManager.Instance.IsInDialog)
+			return false;
+		return Instance.CurrentMagicChest == null || !Instance.CurrentMagicChest.MagicChestEnabled;
 	}
 }
