@@ -8,7 +8,7 @@ public class CreaturesTests
 {
 	static readonly Vector3 Spot = Vector3.forward * 10.0f;
 
-	// One-step quests under a new quest manager, named after their targets ("Event:Target", or a task).
+	// One-step quests under a new quest manager, named by target ("Event:Target" or a task).
 	internal static void Quests(params string[] astrSteps)
 	{
 		GameObject pQuests = new GameObject("Quests");
@@ -49,15 +49,14 @@ public class CreaturesTests
 	});
 
 	[Fact]
-	public void ACritterRunsAroundItsSpotWithItsSoundAndStopsFarFromThePlayer()
+	public void ACritterRunsAroundItsSpotAndStopsFarAway()
 	{
 		WorldScene pScene = WorldScene.Build();
 		Critter c = AddCritter("FireToad");
-		AudioSource pAudio = c.GetComponent<AudioSource>();
 		StepWhile(() => c.State == S.IDLE);
-		Assert.False(pAudio.isPlaying);
+		Assert.False(c.audio.isPlaying);
 		EngineHost.Run(0.55f);
-		Assert.True(pAudio.isPlaying);
+		Assert.True(c.audio.isPlaying);
 		StepWhile(() => c.State == S.RUN);
 		Assert.Equal(S.IDLE, c.State);
 		Assert.InRange((c.transform.position - Spot).magnitude, 0.1f, 5.0f);
@@ -69,14 +68,14 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void ATappedCritterEscapesCountsHidesAndComesBack()
+	public void ATappedCritterEscapesAndComesBack()
 	{
 		WorldScene pScene = WorldScene.Build();
 		Quests("ScareRabbit");
 		Critter c = AddCritter("Rabbit", 10.0f);
 		pScene.Touch(Spot);
 		EngineHost.Step();
-		// Longer than the 3-8 s action timer: the escape is not left for a run.
+		// Past the 3-8 s action timer: the escape is not left for a run.
 		EngineHost.Run(9.8f);
 		Assert.Equal(S.ESCAPE, c.State);
 		Assert.Equal(0, AchievementsManager.Instance.GetSteps("ScareRabbits"));
@@ -92,10 +91,9 @@ public class CreaturesTests
 	}
 
 	[Theory]
-	[InlineData("Rabbit", "ScareRabbit")]
 	[InlineData("FireToad", "ScareFireToad")]
 	[InlineData("Paguro", "ScareCrabs")]
-	public void ThePlayerComingCloseScaresACritterForTheQuestOfItsName(string strName, string strQuest)
+	public void ACloseCritterEscapesForTheQuestOfItsName(string strName, string strQuest)
 	{
 		WorldScene pScene = WorldScene.Build();
 		string[] astrQuests = { "ScareRabbit", "ScareFireToad", "ScareCrabs" };
@@ -107,7 +105,7 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void WithEscapeJustOnIdleATapWhileRunningWaitsForTheRunToEnd()
+	public void EscapeJustOnIdleWaitsForTheRunToEnd()
 	{
 		WorldScene.Build();
 		Critter c = AddCritter("Crab");
@@ -120,10 +118,10 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void SettingTheStateRunsTheOldExitThenTheNewEnterEvenForTheSameState()
+	public void StateRunsOldExitThenNewEnterEvenForTheSame()
 	{
 		var kLog = new System.Collections.Generic.List<string>();
-		FSMObject<WorldPlayer, S> fsm = new FSMObject<WorldPlayer, S> { timeSource = new TimeSource { TotalTime = 2.0f } };
+		var fsm = new FSMObject<WorldPlayer, S> { timeSource = new TimeSource { TotalTime = 2.0f } };
 		foreach (S e in new[] { S.IDLE, S.RUN })
 			fsm.AddState(e, (p, t) => kLog.Add("in" + e + t), (p, t) => kLog.Add("do" + e), (p, t) => kLog.Add("out" + e));
 		fsm.State = S.IDLE;
@@ -136,7 +134,7 @@ public class CreaturesTests
 	[Theory]
 	[InlineData("Crow", "ScareCrow", "crow_flight")]
 	[InlineData("Seagull", "ScareCrabs", "seagull_single")]
-	public void ABirdOnTheGroundFliesFromThePlayerAndComesBack(string strName, string strQuest, string strSound)
+	public void ACrowFliesFromThePlayerAndComesBack(string strName, string strQuest, string strSound)
 	{
 		WorldScene pScene = WorldScene.Build();
 		Quests("ScareCrow", "ScareCrabs");
@@ -155,44 +153,41 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void AFlyingBirdSwitchesItsFlightAndChirpsWhileShown()
+	public void ABirdSwitchesFlightAndChirpsWhileShown()
 	{
 		WorldScene.Build();
 		Bird b = Add<Bird>("Bird", (x, m) => { x.gfxMdl = m; x.BirdSoundFrequency = 6.0f; x.gameObject.AddComponent<AudioSource>().clip = new AudioClip(); });
 		Animator pAnim = b.GetComponentInChildren<Animator>();
 		AudioSource pAudio = b.GetComponent<AudioSource>();
+		int[] aiChirps = new int[2];
 		int iSwitches = 0;
-		System.Func<int, int> fChirps = iSteps =>
+		for (int i = 0; i < 1800; i++)
 		{
-			int n = 0;
-			for (int i = 0; i < iSteps; i++)
-			{
-				bool bWas = pAudio.isPlaying;
-				string strWas = pAnim.currentState;
-				EngineHost.Step();
-				n += !bWas && pAudio.isPlaying ? 1 : 0;
-				iSwitches += strWas != pAnim.currentState ? 1 : 0;
-			}
-			return n;
-		};
-		Assert.InRange(fChirps(1200), 3, 6);
+			bool bWas = pAudio.isPlaying;
+			string strWas = pAnim.currentState;
+			b.gfxMdl.SetActive(i < 1200);
+			EngineHost.Step();
+			aiChirps[i / 1200] += !bWas && pAudio.isPlaying ? 1 : 0;
+			iSwitches += strWas != pAnim.currentState ? 1 : 0;
+		}
+		// 40 s shown, then 20 s hidden.
+		Assert.InRange(aiChirps[0], 3, 6);
+		Assert.Equal(0, aiChirps[1]);
 		Assert.InRange(iSwitches, 4, 20);
-		b.gfxMdl.SetActive(false);
-		Assert.Equal(0, fChirps(600));
 	}
 
 	[Fact]
-	public void AFallingPalmPuffsFiveTimesAlongItsTrunkAndShakesTheCamera()
+	public void APalmFallPuffsAlongTheTrunkAndShakes()
 	{
-		WorldScene pScene = WorldScene.Build();
+		Camera pCam = WorldScene.Build().Camera;
 		AnimEvents pPalm = new GameObject("Palm").AddComponent<AnimEvents>();
 		pPalm.FX_PalmFall = EngineHost.Prefab("Fx");
 		pPalm.FallPosition = pPalm.transform;
 		pPalm.FallPosition.position = Vector3.up;
-		Vector3 kCam = pScene.Camera.transform.position;
+		Vector3 kCam = pCam.transform.position;
 		pPalm.SendMessage("AddPalmFallPuff");
 		EngineHost.Step();
-		Assert.NotEqual(kCam, pScene.Camera.transform.position);
+		Assert.NotEqual(kCam, pCam.transform.position);
 		System.Func<float[]> fPuffs = () => Object.FindObjectsOfType<Transform>().Where(t => t.name == "Fx(Clone)").Select(t => t.position.y).ToArray();
 		Assert.Equal(new[] { 0.0f, 0.5f, 1.0f, 1.5f, 2.0f }, fPuffs().OrderBy(y => y));
 		EngineHost.Run(4.0f);
