@@ -12,9 +12,14 @@ public class WorldGame : MonoBehaviour
 	public WorldHUD HUD;
 	public WorldHUD BowHUD;
 	public GenericHUD GenericHUD;
+	public UIFishingHUD FishingHUD;
 	public Minimap Minimap;
 	public Elenna ElennaNPC;
 	public GameObject AduroNPC;
+	/// <summary>
+	/// The fishing spot the player fishes at; none while not fishing.
+	/// </summary>
+	public GameObject CurrentFishingSpot;
 
 	public Transform PlayerTransform { get { return Player.transform; } }
 
