@@ -18,6 +18,11 @@ public class WorldGame : MonoBehaviour
 	public GameObject AduroNPC;
 	[HideInInspector]
 	public AduroMagicChest CurrentMagicChest;
+	public UIFishingHUD FishingHUD;
+	/// <summary>
+	/// The fishing spot the player fishes at; none while not fishing.
+	/// </summary>
+	public GameObject CurrentFishingSpot;
 
 	public Transform PlayerTransform { get { return Player.transform; } }
 
