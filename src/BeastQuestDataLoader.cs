@@ -69,4 +69,12 @@ public class BeastQuestDataLoader : MonoBehaviour
 	{
 		return m_kConfig[strKey];
 	}
+
+	/// <summary>
+	/// The store catalogue entry of the key; a missing one throws, as for the config.
+	/// </summary>
+	public InappData GetInappData(string strKey)
+	{
+		return m_kInapps[strKey];
+	}
 }
