@@ -9,5 +9,8 @@ public class EndWebDemoTrigger : MonoBehaviour
         // Matches any collider whose name contains "Player"; dead players are ignored.
         if ( ! other.name.Contains("Player") ) return;
         if ( WorldGame.Instance.Player.Character.IsDead ) return;
+
+        UIRoot.Instance.FadeToBlack(1);
+        UIRoot.Instance.OpenPage("EndWebDemoPage");
     }
 }
