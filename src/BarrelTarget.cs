@@ -101,7 +101,7 @@ public class BarrelTarget : MonoBehaviour
 			// value only acts as an on switch.
 			coinsPrize = UnityEngine.Random.Range(10, 16);
 			int coins_reward = GameData.ApplyCoinsMultiplier(coinsPrize);
-			GameData.AddGold(coinsPrize, giveEurozionEffects:true, useBonusMultiplier:true);
+			GameData.AddGold(coins_reward, giveEurozionEffects:true, useBonusMultiplier:true);
 		}
 
 		var rock = Instantiate(DestroyedPrefab, transform.position, Quaternion.identity) as GameObject;

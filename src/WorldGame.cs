@@ -15,12 +15,32 @@ public class WorldGame : MonoBehaviour
 	public Minimap Minimap;
 	public Elenna ElennaNPC;
 	public GameObject AduroNPC;
+	public LayerMask ArrowLayers;
 
 	public Transform PlayerTransform { get { return Player.transform; } }
 
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	/// <summary>
+	/// Everything on the arrow layers along the ray, nearest first.
+	/// </summary>
+	public RaycastHit[] ArrowRaycast(Vector3 kFrom, Vector3 kDir, float fDistance)
+	{
+		RaycastHit[] akHits = Physics.RaycastAll(kFrom, kDir, fDistance, ArrowLayers);
+		System.Array.Sort(akHits, (a, b) => a.distance.CompareTo(b.distance));
+		return akHits;
+	}
+
+	/// <summary>
+	/// A debug mark only: a cross of radius fRadius drawn at the point for a second.
+	/// </summary>
+	public void AddDebugSphere(Vector3 kPos, float fRadius)
+	{
+		Debug.DrawLine(kPos - Vector3.up * fRadius, kPos + Vector3.up * fRadius, Color.green, 1.0f);
+		Debug.DrawLine(kPos - Vector3.right * fRadius, kPos + Vector3.right * fRadius, Color.green, 1.0f);
 	}
 
 	/// <summary>
