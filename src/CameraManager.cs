@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -40,15 +41,28 @@ public class CameraManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the camera back behind the player, at once or over fTime seconds.
+	/// Puts the camera back behind the player, at once or eased over fTime seconds.
 	/// </summary>
 	public void Restore(float fTime, bool bImmediate)
 	{
-		Transform pPlayer = WorldGame.Instance.PlayerTransform;
-		Vector3 kPos = pPlayer.position - pPlayer.forward * Distance + Vector3.up * Height;
-		float fBlend = (bImmediate || fTime <= 0.0f) ? 1.0f : Mathf.Clamp01(TimeManager.deltaTime / fTime);
-		transform.position = Vector3.Lerp(transform.position, kPos, fBlend);
-		transform.LookAt(pPlayer.position);
+		StartCoroutine(RestoreTask(bImmediate ? 0.0f : fTime));
+	}
+
+	IEnumerator RestoreTask(float fTime)
+	{
+		Vector3 kFrom = transform.position;
+		float fStart = TimeManager.time;
+		float t;
+		do
+		{
+			t = fTime <= 0.0f ? 1.0f : Mathf.Clamp01((TimeManager.time - fStart) / fTime);
+			Transform pPlayer = WorldGame.Instance.PlayerTransform;
+			transform.position = Vector3.Lerp(kFrom, pPlayer.position - pPlayer.forward * Distance + Vector3.up * Height, t);
+			transform.LookAt(pPlayer.position);
+			if (t < 1.0f)
+				yield return null;
+		}
+		while (t < 1.0f);
 	}
 
 	public void StartShake(ShakeTypes eType, float fAmount, float fDuration, float fSideAmount, float fForwardAmount)
