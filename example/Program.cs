@@ -22,6 +22,7 @@ public static class Program
 		System.Console.WriteLine("Gems: " + GameData.Gems);
 		System.Console.WriteLine("Experience: " + GameData.Exp);
 		System.Console.WriteLine("Achievement ScareBeetles: " + AchievementsManager.Instance.GetSteps("ScareBeetles") + " step(s)");
+		System.Console.WriteLine("Sent to Play Games: " + string.Join(", ", PlayGameServices.Requests));
 		Quest pQuest = GameObject.Find("ScareTheBeetles").GetComponent<Quest>();
 		System.Console.WriteLine("Quest " + pQuest.name + ": " + pQuest.GetStepCount(0) + "/" + pQuest.Steps[0].Required + (pQuest.Completed ? " (completed)" : ""));
 	}

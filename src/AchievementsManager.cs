@@ -21,7 +21,6 @@ public class AchievementsManager : MonoBehaviour
 	{
 		PlayerPrefs.SetInt("Ach_" + strKey, GetSteps(strKey) + iSteps);
 		PlayerPrefs.Save();
-		if (GameCenterAchievements.Instance != null)
-			GameCenterAchievements.Instance.ReportProgress(strKey);
+		GameCenterAchievements.Instance.ReportProgress(strKey);
 	}
 }

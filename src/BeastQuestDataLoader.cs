@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// Loads the game's data file, Resources/BeastQuestData.txt: tab-separated lines of
+/// Loads the game's data file, Resources/Config.txt: tab-separated lines of
 /// "config key value" and "inapp key quantity price bestValue gems potions coins currency".
 /// </summary>
 public class BeastQuestDataLoader : MonoBehaviour
@@ -34,7 +34,7 @@ public class BeastQuestDataLoader : MonoBehaviour
 	{
 		Instance = this;
 
-		TextAsset pData = Resources.Load<TextAsset>("BeastQuestData");
+		TextAsset pData = Resources.Load<TextAsset>("Config");
 		foreach (string strLine in pData.text.Split('\n'))
 		{
 			string[] astrFields = strLine.Trim().Split('\t');

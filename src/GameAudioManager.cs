@@ -80,9 +80,8 @@ public class GameAudioManager : MonoBehaviour
 
 	void Play(AudioSource pSource, string strName, float fVolume, float fPitch)
 	{
-		pSource.clip = Resources.Load<AudioClip>("Sounds/" + strName);
-		pSource.volume = fVolume;
+		// A one-shot, so sounds started together all play.
 		pSource.pitch = fPitch;
-		pSource.Play();
+		pSource.PlayOneShot(Resources.Load<AudioClip>("Sounds/" + strName), fVolume);
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The magic chest's page: the reward screen shown as the chest opens.
+/// The magic chest's page: its open and close buttons and the reward screen shown as the chest opens.
 /// </summary>
 public class UIMagicChestHUD : MonoBehaviour
 {
@@ -27,5 +27,16 @@ public class UIMagicChestHUD : MonoBehaviour
 		GameData.AddGems(iGems);
 		EffectsManager.Instance.AddGemCoin(kPosition, iGems, 0.0f);
 		GemsText.text = iGems.ToString();
+	}
+
+	void Signal_OnBtOpenRelease(UIButton pButton)
+	{
+		if (!AduroMagicChest.Opening)
+			WorldGame.Instance.CurrentMagicChest.Open();
+	}
+
+	void Signal_OnBtCloseRelease(UIButton pButton)
+	{
+		WorldGame.Instance.CurrentMagicChest.DisableMagicChest();
 	}
 }

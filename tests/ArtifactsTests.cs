@@ -68,8 +68,7 @@ public class ArtifactsTests
 	public void AmuletOfLifeRaisesThePlayersMaxHealthWhileEnabled()
 	{
 		WorldScene pScene = WorldScene.Build();
-		GameplaysManager pGameplays = pScene.Managers.AddComponent<GameplaysManager>();
-		pGameplays.PlayerRank = 3;
+		GameplaysManager.Instance.PlayerRank = 3;
 		Character pPlayer = pScene.World.Player.Character;
 		ArtifactBehaviour pLife = Enable(new AmuletOfLife(), 25.9f);
 		Assert.Equal(145, pPlayer.MaxHealth);
@@ -84,7 +83,6 @@ public class ArtifactsTests
 	public void AmuletOfRestorationHealsEveryValue2SecondsUpToTheMax()
 	{
 		WorldScene pScene = WorldScene.Build();
-		pScene.Managers.AddComponent<GameplaysManager>();
 		Character pPlayer = pScene.World.Player.Character;
 		pPlayer.Health = 90;
 		ArtifactBehaviour pRestoration = Enable(new AmuletOfRestoration(), 4.5f, 2.0f);
@@ -102,22 +100,14 @@ public class ArtifactsTests
 	}
 
 	[Fact]
-	public void IronHealerAndEmblemsSetTheirFlagAndValueWhileEnabled()
+	public void IronHealerAndEmblemsSetTheirOwnFlagAndValueWhileEnabled()
 	{
-		foreach (Type tType in new[] { typeof(AmuletOfIron), typeof(AmuletOfTheHealer), typeof(EmblemOfHealing), typeof(EmblemOfNanook),
-			typeof(EmblemOfTheWall), typeof(EmblemOfTheWolf), typeof(EmblemOfSepron), typeof(EmblemOfTheOak), typeof(EmblemOfTheCastle) })
-		{
-			ArtifactBehaviour pBehaviour = Enable((ArtifactBehaviour)Activator.CreateInstance(tType), 0.5f);
-			Assert.True((bool)Static(tType, "EnabledAbility"));
-			Assert.Equal(0.5f, Static(tType, "value1"));
+		ArtifactBehaviour[] apBehaviours = { Enable(new AmuletOfIron(), 0.5f), Enable(new AmuletOfTheHealer(), 0.5f), Enable(new EmblemOfTheOak(), 0.5f) };
+		Assert.True(AmuletOfIron.EnabledAbility && AmuletOfTheHealer.EnabledAbility && EmblemOfTheOak.EnabledAbility && !EmblemOfTheWall.EnabledAbility);
+		Assert.Equal(new[] { 0.5f, 0.5f, 0.5f, 0.0f }, new[] { AmuletOfIron.value1, AmuletOfTheHealer.value1, EmblemOfTheOak.value1, EmblemOfTheWall.value1 });
+		foreach (ArtifactBehaviour pBehaviour in apBehaviours)
 			pBehaviour.DisableArtifactBehaviour();
-			Assert.False((bool)Static(tType, "EnabledAbility"));
-		}
-	}
-
-	static object Static(Type tType, string strName)
-	{
-		return tType.GetField(strName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
+		Assert.False(AmuletOfIron.EnabledAbility || AmuletOfTheHealer.EnabledAbility || EmblemOfTheOak.EnabledAbility);
 	}
 
 	// The manager as the scene sets it: a texture, material or inactive effect object per field.

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,19 +9,15 @@ public class BowTests
 	static WorldScene Scene()
 	{
 		WorldScene s = WorldScene.Build();
-		s.World.ArrowLayers = (1 << 11) | (1 << 12);
-		EposEffects fx = s.Managers.AddComponent<EposEffects>();
-		foreach (FieldInfo f in typeof(EposEffects).GetFields())
-			if (f.FieldType == typeof(GameObject)) f.SetValue(fx, EngineHost.Prefab(f.Name));
 		GameObject qs = new GameObject();
-		Model(qs, "Bow").AddComponent<Quest>().Steps = System.Array.ConvertAll(Quests, t => new QuestStep { EventName = t.StartsWith("Broke") ? "GenericTaskDone" : "KilledEnemy", Target = t, Required = 99 });
+		WorldScene.Child(qs, "Bow").AddComponent<Quest>().Steps = System.Array.ConvertAll(Quests, t => new QuestStep { EventName = t.StartsWith("Broke") ? "GenericTaskDone" : "KilledEnemy", Target = t, Required = 99 });
 		qs.AddComponent<QuestManager>();
 		return s;
 	}
 
 	static int Steps(string k) => AchievementsManager.Instance.GetSteps(k);
 	static int QuestSteps(string t) => GameObject.Find("Bow").GetComponent<Quest>().GetStepCount(System.Array.IndexOf(Quests, t));
-	static string Sound() => GameAudioManager.Instance.SoundSource.clip.name;
+	static string Sound() => GameAudioManager.Instance.SoundSource.Played[^1].name;
 
 	// As the bow shoots: instantiated under a launcher facing +z.
 	static Arrow Shoot(Vector3 from, Arrow.ArrowTypes type = Arrow.ArrowTypes.Normal)
@@ -33,7 +28,7 @@ public class BowTests
 		Arrow a = p.AddComponent<Arrow>();
 		a.ArrowType = type;
 		a.ArrowExplosionPrefab = EngineHost.Prefab("Boom");
-		Model(Model(p, "gfx"), "trail");
+		WorldScene.Child(p, "gfx/trail");
 		a = Object.Instantiate(a, from, Quaternion.identity);
 		a.transform.parent = new GameObject().transform;
 		return a;
@@ -50,18 +45,11 @@ public class BowTests
 		return c;
 	}
 
-	static GameObject Model(GameObject p, string name)
-	{
-		GameObject m = new GameObject(name);
-		m.transform.parent = p.transform;
-		return m;
-	}
-
 	// A target prefab with its model, set up, then placed by Instantiate (which wakes it).
 	static T Add<T>(string model = "gfx") where T : MonoBehaviour
 	{
 		GameObject p = EngineHost.Prefab("Prop");
-		Model(p, model);
+		WorldScene.Child(p, model);
 		p.AddComponent<Rigidbody>().isKinematic = true;
 		p.AddComponent<CapsuleCollider>();
 		p.AddComponent<SphereCollider>();
@@ -110,17 +98,10 @@ public class BowTests
 	[Fact]
 	public void BubblesSmashArrowsAdvisingOnceExceptInAChallenge()
 	{
-		WorldScene s = Scene();
-		GameObject go = new GameObject();
-		go.SetActive(false);
-		DialogsManager dm = go.AddComponent<DialogsManager>();
-		dm.DialogStoryGUI = new GameObject();
-		dm.DialogStoryText = dm.DialogStoryGUI.AddComponent<UITextField>();
-		dm.DialogCharGUI = new GameObject();
-		Dialog d = Model(go, "ProtectiveBubbleDialog").AddComponent<Dialog>();
+		Scene();
+		DialogsManager dm = DialogsManager.Instance;
+		Dialog d = WorldScene.Child(dm.gameObject, "ProtectiveBubbleDialog").AddComponent<Dialog>();
 		d.DialogType = Dialog.DialogTypes.STORY;
-		go.SetActive(true);
-		s.World.BowHUD = new GameObject().AddComponent<WorldHUD>();
 		Target(new Vector3(0, 0, 10), 2, 12, "Bubble").gameObject.AddComponent<ProtectiveArrowBubble>();
 
 		Arrow a = Shoot(Vector3.zero);
@@ -133,7 +114,7 @@ public class BowTests
 		EngineHost.Run(4 / 30.0f);
 		Assert.True(a == null && dm.CurrentDialog == null);
 
-		new GameObject().AddComponent<BowChallengesManager>().IsInChallenge = true;
+		BowChallengesManager.Instance.IsInChallenge = true;
 		a = Shoot(Vector3.zero);
 		EngineHost.Run(5 / 30.0f);
 		Assert.True(a.transform.position.z > 12 && !a.Used);
@@ -177,7 +158,7 @@ public class BowTests
 		Jar p = Add<Jar>("jar");
 		p.DestroyedJarPrefab = EngineHost.Prefab("BrokenJar");
 		p.DestroyedJarPrefab.AddComponent<DestroyedJar>();
-		Model(Model(p.DestroyedJarPrefab, "jar_broke"), "piece").AddComponent<Rigidbody>();
+		WorldScene.Child(p.DestroyedJarPrefab, "jar_broke/piece").AddComponent<Rigidbody>();
 		Jar[] j = new Jar[60];
 		for (int i = 0; i < j.Length; i++)
 			j[i] = Object.Instantiate(p, new Vector3(i, 0, 10), Quaternion.identity);

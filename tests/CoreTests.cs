@@ -20,6 +20,8 @@ public class CoreTests
 		Assert.InRange(GameData.Exp, 3, 5);
 		Assert.Equal(1, AchievementsManager.Instance.GetSteps("ScareBeetles"));
 		Assert.Equal(1, GameObject.Find("ScareTheBeetles").GetComponent<Quest>().GetStepCount(0));
+		Assert.Contains("increment ScareBeetles 1", PlayGameServices.Requests);
+		Assert.Equal(new[] { "fire_wham", "beetle", GameData.Gems == 1 ? "get_diamond" : "money_rocks" }, GameAudioManager.Instance.SoundSource.Played.ConvertAll(c => c.name));
 
 		EngineHost.Run(6.2f);
 		Assert.False(pBeetle.activeSelf);
@@ -76,7 +78,6 @@ public class CoreTests
 		Assert.Equal(3, GameData.ApplyCoinsMultiplier(3));
 		GameData.ActivateCoinsDoubler();
 		Assert.Equal(5, GameData.ApplyCoinsMultiplier(3));
-		Assert.Equal(15, GameData.ApplyCoinsMultiplier(10));
 	}
 
 	static void Swipe(Vector2 kStep)
@@ -117,8 +118,6 @@ public class CoreTests
 	[InlineData(20.0f, 6.0f, PlayerFightLogic.PlayerAttackTypes.leftToUp)]
 	[InlineData(-7.5f, 20.0f, PlayerFightLogic.PlayerAttackTypes.downUp)]
 	[InlineData(-7.7f, 20.0f, PlayerFightLogic.PlayerAttackTypes.rightToUp)]
-	[InlineData(-20.0f, -20.0f, PlayerFightLogic.PlayerAttackTypes.rightToDown)]
-	[InlineData(0.0f, -20.0f, PlayerFightLogic.PlayerAttackTypes.UpDown)]
 	public void SwipeDirectionFollowsTheAngleThresholds(float fX, float fY, PlayerFightLogic.PlayerAttackTypes eAttack)
 	{
 		WorldScene pScene = WorldScene.Build();

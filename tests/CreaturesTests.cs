@@ -132,15 +132,15 @@ public class CreaturesTests
 	}
 
 	[Theory]
-	[InlineData("Crow", "ScareCrow", "crow_flight")]
+	[InlineData("Crow", "ScareCrow", "crow_voice crow_flight")]
 	[InlineData("Seagull", "ScareCrabs", "seagull_single")]
-	public void ACrowFliesFromThePlayerAndComesBack(string strName, string strQuest, string strSound)
+	public void ACrowFliesFromThePlayerAndComesBack(string strName, string strQuest, string strSounds)
 	{
 		WorldScene pScene = WorldScene.Build();
 		Quests("ScareCrow", "ScareCrabs");
 		GameObject pGo = Add<Crow>(strName, (c, m) => { c.gfxMdl = m; c.RespawnTime = 5.0f; }).gameObject;
 		pGo.SendMessage("OnTriggerEnter", pScene.Player.GetComponent<Collider>());
-		Assert.StartsWith(strSound, GameAudioManager.Instance.SoundSource.clip.name);
+		Assert.Equal(strSounds, string.Join(" ", GameAudioManager.Instance.SoundSource.Played.Select(c => c.name.TrimEnd('1', '2'))));
 		Assert.Equal(1, Done(strQuest));
 		EngineHost.Run(1.0f);
 		Assert.True(pGo.transform.position.y > 1.0f);

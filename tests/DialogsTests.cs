@@ -19,44 +19,9 @@ public class DialogsTests
 	static Collider Player(WorldScene s) => s.Player.GetComponent<CharacterController>();
 	static bool On(DialogsManager d, string strPath) => d.DialogCharGUI.transform.Find("animation/Portraits/" + strPath).gameObject.activeSelf;
 
-	static GameObject Child(GameObject pParent, string strPath)
-	{
-		foreach (string s in strPath.Split('/'))
-		{
-			Transform c = pParent.transform.Find(s) ?? new GameObject(s).transform;
-			c.parent = pParent.transform;
-			pParent = c.gameObject;
-		}
-		return pParent;
-	}
-
-	static UITextField Text(GameObject pPanel)
-	{
-		return Child(pPanel, "animation").AddComponent<Animation>().gameObject.AddComponent<UITextField>();
-	}
-
-	// The scene's dialogs: both panels, the portraits with their moods, the skip button; cutscenes and Elenna.
-	static DialogsManager Dialogs(WorldScene s)
-	{
-		GameObject pRoot = new GameObject("Dialogs");
-		pRoot.SetActive(false);
-		DialogsManager d = pRoot.AddComponent<DialogsManager>();
-		d.DialogStoryText = Text(d.DialogStoryGUI = Child(s.UI, "Story"));
-		d.DialogCharText = Text(d.DialogCharGUI = Child(s.UI, "Char"));
-		Child(d.DialogCharGUI, "animation/SkipButton");
-		foreach (string strWho in new[] { "Elena", "Tom", "Brendann", "Aduro", "Callum", "Raymond" })
-			foreach (string strMood in System.Enum.GetNames(typeof(M)))
-				Child(d.DialogCharGUI, "animation/Portraits/" + strWho + "/" + strMood);
-		pRoot.SetActive(true);
-		new GameObject("Cutscenes", typeof(CutscenesManager));
-		s.World.ElennaNPC = new GameObject("Elenna").AddComponent<Elenna>();
-		Elenna.BowEnabled = false;
-		return d;
-	}
-
 	static Dialog Line(DialogsManager d, string strName, P ePortrait = P.NONE, M eMood = 0)
 	{
-		Dialog l = Child(d.gameObject, strName).AddComponent<Dialog>();
+		Dialog l = WorldScene.Child(d.gameObject, strName).AddComponent<Dialog>();
 		l.DialogType = ePortrait == P.NONE ? Dialog.DialogTypes.STORY : Dialog.DialogTypes.CHARACTER;
 		l.DialogText = strName + "!";
 		l.DialogPortraitType = ePortrait;
@@ -68,7 +33,7 @@ public class DialogsTests
 	static Quest[] Quests(params string[] astrNames)
 	{
 		GameObject pRoot = new GameObject("StoryQuests");
-		Quest[] q = System.Array.ConvertAll(astrNames, n => Child(pRoot, n).AddComponent<Quest>());
+		Quest[] q = System.Array.ConvertAll(astrNames, n => WorldScene.Child(pRoot, n).AddComponent<Quest>());
 		foreach (Quest x in q)
 			x.Steps = new[] { new QuestStep { EventName = "CompleteDialog", Target = x.name } };
 		pRoot.AddComponent<QuestManager>();
@@ -79,7 +44,7 @@ public class DialogsTests
 	public void ATriggeredChainShowsItsLinesThenGivesControlBack()
 	{
 		WorldScene s = WorldScene.Build();
-		DialogsManager d = Dialogs(s);
+		DialogsManager d = DialogsManager.Instance;
 		Quest q = Quests("Bye")[0];
 		Dialog l = Line(d, "Hi", P.TOM, M.HAPPY);
 		l.NextDialog = Line(d, "Bye", P.ELENA, M.ANGRY);
@@ -107,8 +72,6 @@ public class DialogsTests
 		Assert.False(d.IsInDialog || pCutscene.activeSelf);
 
 		// Elenna controlled, with the bow: only her collider fires; the bow HUD comes back instead.
-		s.World.BowHUD = WorldScene.AddPage(s.UI, "BowHUD").AddComponent<WorldHUD>();
-		s.World.BowHUD.gameObject.SetActive(false);
 		s.World.ElennaNPC.ControlledByPlayer = Elenna.BowEnabled = true;
 		t.SendMessage("OnTriggerEnter", Player(s));
 		Assert.False(d.IsInDialog);
@@ -123,7 +86,7 @@ public class DialogsTests
 	public void StoryLinesCloseFadeActivateAndCall()
 	{
 		WorldScene s = WorldScene.Build();
-		DialogsManager d = Dialogs(s);
+		DialogsManager d = DialogsManager.Instance;
 		Dialog l = Line(d, "Night");
 		l.Duration = 1;
 		l.FadeAfterDialog = true;
@@ -163,7 +126,7 @@ public class DialogsTests
 	public void DialogsByIdTellTheCallerTheRestDoNothing()
 	{
 		WorldScene s = WorldScene.Build();
-		DialogsManager d = Dialogs(s);
+		DialogsManager d = DialogsManager.Instance;
 		Receiver r = new GameObject("Aduro").AddComponent<Receiver>();
 		Line(d, "Hint");
 		Line(d, "Stay").DontReactivateHUD = true;
@@ -207,22 +170,26 @@ public class DialogsTests
 	}
 
 	[Fact]
-	public void OnlyTheLivePlayerEndsTheDemo()
+	public void OnlyTheLivePlayerEndsTheDemoFadingToItsPage()
 	{
 		WorldScene s = WorldScene.Build();
 		GameObject e = new GameObject("EndWebDemo", typeof(EndWebDemoTrigger));
-		WorldScene.AddPage(s.UI, "EndWebDemoPage").SetActive(false);
 		e.SendMessage("OnTriggerEnter", new GameObject("Crow").AddComponent<SphereCollider>());
 		s.Player.GetComponent<Character>().Health = 0;
 		e.SendMessage("OnTriggerEnter", Player(s));
 		Run(1.1f);
-		Assert.True(Hud(s) && Alpha == 0);
+		Assert.True(Hud(s) && Cam(s) && Alpha == 0);
 
 		s.Player.GetComponent<Character>().Health = 10;
 		e.SendMessage("OnTriggerEnter", Player(s));
-		Run(1.1f);
+		Assert.False(Cam(s));
+		Run(0.9f);
+		Assert.True(Hud(s) && Alpha > 0.8f);
+		Run(0.2f);
 		Assert.Equal("EndWebDemoPage", UIManager.Instance.ActivePageName);
-		Assert.True(!Hud(s) && Alpha == 1);
+		Assert.True(!Hud(s) && Alpha < 1);
+		Run(1.0f);
+		Assert.True(Alpha == 0 && !Cam(s) && UIManager.Instance.ActivePageName == "EndWebDemoPage");
 	}
 
 	[Fact]
@@ -230,7 +197,7 @@ public class DialogsTests
 	{
 		WorldScene.Build();
 		GameObject c = new GameObject("Elenna", typeof(Elenna), typeof(CharacterAnimator), typeof(LookPlayer));
-		Transform h = Child(c, "helena").transform;
+		Transform h = WorldScene.Child(c, "helena").transform;
 		Animator a = h.gameObject.AddComponent<Animator>();
 		h.localPosition = Vector3.up;
 		CharacterScriptedMovement m = c.AddComponent<CharacterScriptedMovement>();
@@ -260,7 +227,7 @@ public class DialogsTests
 		WorldScene.Build();
 		Material pMat = UIRoot.Instance.FontMaskedMaterial = new Material();
 		GameObject pPanel = new GameObject("Panel");
-		UITextField[] tf = { Child(pPanel, "tf").AddComponent<UITextField>(), Child(pPanel, "off").AddComponent<UITextField>() };
+		UITextField[] tf = { WorldScene.Child(pPanel, "tf").AddComponent<UITextField>(), WorldScene.Child(pPanel, "off").AddComponent<UITextField>() };
 		foreach (UITextField t in tf)
 			t.gameObject.AddComponent<MeshRenderer>();
 		tf[1].gameObject.SetActive(false);

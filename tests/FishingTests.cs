@@ -58,7 +58,7 @@ public class FishingTests
 	public void TheBobberDriftsAtASpotIsPulledByTheFishAndJumpsOnRetrieve()
 	{
 		WorldScene pScene = WorldScene.Build();
-		UIFishingHUD pHUD = pScene.World.FishingHUD = pScene.UI.AddComponent<UIFishingHUD>();
+		UIFishingHUD pHUD = pScene.World.FishingHUD;
 		EffectsManager.Instance.WaterSplashPrefab.AddComponent<Splash>();
 		Splash.Count = 0;
 		GameObject pGo = new GameObject("Bobber");

@@ -4,84 +4,95 @@ using Xunit;
 public class MagicChestTests
 {
 	static readonly Vector3 Near = new Vector3(0.0f, 2.0f, 1.0f);
-	WorldScene m_pScene;
-	UIMagicChestHUD m_pHUD;
-
-	void Build()
-	{
-		m_pScene = WorldScene.Build();
-		GameObject pPage = WorldScene.AddPage(m_pScene.UI, "MagicChestHUD");
-		m_pHUD = m_pScene.World.MagicChestHUD = pPage.AddComponent<UIMagicChestHUD>();
-		m_pHUD.GoldText = Child(pPage, "gold").AddComponent<UITextField>();
-		m_pHUD.GemsText = Child(pPage, "gems").AddComponent<UITextField>();
-		UIManager.Instance.GoToPage("WorldHUD");
-	}
-
-	static GameObject Child(GameObject pParent, string strName)
-	{
-		GameObject pChild = new GameObject(strName);
-		pChild.transform.parent = pParent.transform;
-		return pChild;
-	}
+	WorldScene m_pScene = WorldScene.Build();
 
 	static AduroMagicChest AddChest(Vector3 kPos)
 	{
 		GameObject pChest = new GameObject("MagicChest");
 		pChest.layer = 8;
 		pChest.transform.position = kPos;
-		Child(pChest, "aura");
-		Child(pChest, "camera");
-		GameObject pModel = Child(pChest, "treasure_chest_model");
-		Child(pModel, "inner_aura");
-		Animation pAnim = pModel.AddComponent<Animation>();
+		WorldScene.Child(pChest, "aura");
+		WorldScene.Child(pChest, "camera");
+		WorldScene.Child(pChest, "treasure_chest_model/inner_aura");
+		Animation pAnim = WorldScene.Child(pChest, "treasure_chest_model").AddComponent<Animation>();
 		foreach (string strClip in new[] { "ChestOpen@", "ChestClose@" })
 			pAnim.AddClip(new AnimationClip { name = strClip }, strClip);
 		pChest.AddComponent<SphereCollider>();
 		AduroMagicChest pScript = pChest.AddComponent<AduroMagicChest>();
 		pScript.Mask = 1 << 8;
-		pScript.PlayerExitPos = Child(pChest, "exit").transform;
+		pScript.PlayerExitPos = WorldScene.Child(pChest, "exit").transform;
 		pScript.PlayerExitPos.position = kPos + new Vector3(3.0f, -2.0f, 0.0f);
 		return pScript;
 	}
 
 	void Press(Vector3 kWorldPos)
 	{
-		EngineHost.SetMouse(m_pScene.Camera.WorldToScreenPoint(kWorldPos), true);
+		m_pScene.Touch(kWorldPos);
 		EngineHost.Step();
-		EngineHost.SetMouse(Vector3.zero, false);
 	}
 
+	void Press(string strButton) => Press(m_pScene.World.MagicChestHUD.transform.Find(strButton).position);
 	static GameObject Part(AduroMagicChest pChest, string strPath) { return pChest.transform.FindChild(strPath).gameObject; }
 
 	[Fact]
-	public void PressingTheChestOpensTheChestView()
+	public void TouchesOpenTheViewThenTheChestThenLeaveTheView()
 	{
-		Build();
+		GameObject pQuests = new GameObject("ChestQuests");
+		Quest pQuest = WorldScene.Child(pQuests, "OpenTheChest").AddComponent<Quest>();
+		pQuest.Steps = new QuestStep[] { new QuestStep { EventName = "GenericTaskDone", Target = "AduroChest" } };
+		pQuests.AddComponent<QuestManager>();
 		AduroMagicChest pChest = AddChest(Near);
+		UIMagicChestHUD pHUD = m_pScene.World.MagicChestHUD;
+		AudioSource pMusic = GameAudioManager.Instance.MusicSource;
 		EngineHost.Step();
-		Press(Near);
-		Assert.Equal("music_magic_chest", GameAudioManager.Instance.MusicSource.clip.name);
-		Assert.False(m_pScene.World.Cam.InputEnabled);
-		Assert.False(m_pScene.World.HUD.gameObject.activeSelf);
 
+		// The view: chest music and no world input at once; the player and camera move under the fade.
+		Press(Near);
+		Assert.Equal("music_magic_chest", pMusic.clip.name);
+		Assert.False(m_pScene.World.Cam.InputEnabled || m_pScene.World.HUD.gameObject.activeSelf);
 		EngineHost.Run(0.6f);
 		Assert.True(UIRoot.Instance.FadeAlpha > 0.5f);
 		Assert.Equal(Vector3.zero, m_pScene.Player.transform.position);
 		EngineHost.Run(0.3f);
 		Assert.Equal(pChest.PlayerExitPos.position, m_pScene.Player.transform.position);
 		Assert.Equal(new Vector3(3.0f, 3.0f, -5.0f), m_pScene.Camera.transform.position);
-
 		EngineHost.Run(1.0f);
 		Assert.True(Part(pChest, "camera").activeSelf);
 		Assert.Equal("MagicChestHUD", UIManager.Instance.ActivePageName);
 		Assert.Equal(0.0f, UIRoot.Instance.FadeAlpha);
-		Assert.Same(pChest, m_pScene.World.CurrentMagicChest);
+
+		// Open: the step, the quest, the sounds and animation, the reward 0.75 s in; not again while it opens.
+		Press("btOpen");
+		Animation pAnim = Part(pChest, "treasure_chest_model").GetComponent<Animation>();
+		Assert.True(pQuest.Completed);
+		Assert.Equal(new[] { "open_chest", "treasure_big" }, GameAudioManager.Instance.SoundSource.Played.ConvertAll(c => c.name));
+		Assert.True(Part(pChest, "treasure_chest_model/inner_aura").activeSelf);
+		EngineHost.Run(0.7f);
+		Press("btOpen");
+		Assert.True(pAnim.IsPlaying("ChestOpen@"));
+		Assert.Equal(1, AchievementsManager.Instance.GetSteps("AduroChest"));
+		Assert.Equal(0, GameData.Gold);
+		EngineHost.Run(0.4f);
+		Assert.Equal(new[] { 100, 2 }, new[] { GameData.Gold, GameData.Gems });
+		Assert.Equal(new[] { "100", "2" }, new[] { pHUD.GoldText.text, pHUD.GemsText.text });
+		Assert.Equal(pChest.transform.position, GameObject.Find("Coin(Clone)").transform.position);
+		EngineHost.Run(0.25f);
+		Assert.True(!AduroMagicChest.Opening && pAnim.IsPlaying("ChestClose@"));
+
+		// Close: back to the world, and a later touch opens the view again.
+		Press("btClose");
+		EngineHost.Run(2.0f);
+		Assert.False(pMusic.isPlaying || Part(pChest, "camera").activeSelf || pChest.MagicChestEnabled);
+		Assert.True(m_pScene.World.HUD.gameObject.activeSelf && m_pScene.World.Cam.InputEnabled);
+		Assert.Equal("WorldHUD", UIManager.Instance.ActivePageName);
+		Assert.Equal(0.0f, UIRoot.Instance.FadeAlpha);
+		Press(Near);
+		Assert.True(pMusic.isPlaying && !m_pScene.World.Cam.InputEnabled);
 	}
 
 	[Fact]
 	public void PressesOutOfRangeOrWithoutInputDoNothing()
 	{
-		Build();
 		AduroMagicChest pFar = AddChest(new Vector3(0.0f, 2.0f, 4.0f));
 		AduroMagicChest pNear = AddChest(new Vector3(-2.0f, 2.0f, 0.0f));
 		EngineHost.Step();
@@ -97,61 +108,8 @@ public class MagicChestTests
 	}
 
 	[Fact]
-	public void OpeningGivesTheRewardThenClosesTheLid()
-	{
-		Build();
-		GameObject pQuests = new GameObject("ChestQuests");
-		Quest pQuest = Child(pQuests, "OpenTheChest").AddComponent<Quest>();
-		pQuest.Steps = new QuestStep[] { new QuestStep { EventName = "GenericTaskDone", Target = "AduroChest" } };
-		pQuests.AddComponent<QuestManager>();
-		AduroMagicChest pChest = AddChest(Near);
-		pChest.EnableMagicChest();
-		EngineHost.Run(2.0f);
-
-		pChest.Open();
-		Animation pAnim = Part(pChest, "treasure_chest_model").GetComponent<Animation>();
-		Assert.Equal(1, AchievementsManager.Instance.GetSteps("AduroChest"));
-		Assert.True(pQuest.Completed);
-		Assert.Equal("treasure_big", GameAudioManager.Instance.SoundSource.clip.name);
-		Assert.True(Part(pChest, "treasure_chest_model/inner_aura").activeSelf);
-		EngineHost.Run(0.7f);
-		Assert.True(pAnim.IsPlaying("ChestOpen@"));
-		Assert.Equal(0, GameData.Gold);
-
-		EngineHost.Run(0.4f);
-		Assert.Equal(100, GameData.Gold);
-		Assert.Equal("100", m_pHUD.GoldText.text);
-		Assert.Equal(pChest.transform.position, GameObject.Find("Coin(Clone)").transform.position);
-		Assert.Equal(2, GameData.Gems);
-		Assert.Equal("2", m_pHUD.GemsText.text);
-		Assert.True(AduroMagicChest.Opening);
-		EngineHost.Run(0.25f);
-		Assert.False(AduroMagicChest.Opening);
-		Assert.True(pAnim.IsPlaying("ChestClose@"));
-	}
-
-	[Fact]
-	public void DisablingTheChestGoesBackToTheWorld()
-	{
-		Build();
-		AduroMagicChest pChest = AddChest(Near);
-		pChest.EnableMagicChest();
-		EngineHost.Run(2.0f);
-		pChest.DisableMagicChest();
-		EngineHost.Run(2.0f);
-		Assert.False(GameAudioManager.Instance.MusicSource.isPlaying);
-		Assert.True(m_pScene.World.HUD.gameObject.activeSelf);
-		Assert.Equal("WorldHUD", UIManager.Instance.ActivePageName);
-		Assert.False(Part(pChest, "camera").activeSelf);
-		Assert.True(m_pScene.World.Cam.InputEnabled);
-		Assert.False(pChest.MagicChestEnabled);
-		Assert.Equal(0.0f, UIRoot.Instance.FadeAlpha);
-	}
-
-	[Fact]
 	public void TheChestCullsByDistanceUnlessDontCull()
 	{
-		Build();
 		AduroMagicChest pChest = AddChest(new Vector3(0.0f, 0.0f, 50.0f));
 		Transform pPlayer = m_pScene.Player.transform;
 		EngineHost.Run(1.0f);

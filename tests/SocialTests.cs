@@ -4,17 +4,9 @@ using Xunit;
 
 public class SocialTests
 {
-	WorldScene m_pScene;
-	BeastQuest_CloudManager m_pCloud;
+	WorldScene m_pScene = WorldScene.Build();
+	BeastQuest_CloudManager m_pCloud = BeastQuest_CloudManager.Instance;
 	List<string> m_pSent = PlayGameServices.Requests;
-
-	public SocialTests()
-	{
-		PlayGameServices.Reset();
-		m_pScene = WorldScene.Build();
-		m_pCloud = m_pScene.Managers.AddComponent<BeastQuest_CloudManager>();
-		m_pScene.Managers.AddComponent<GameCenterAchievements>();
-	}
 
 	static void Give(string strID, int iType, int iDone = 0, int iSteps = 0, long lStamp = -1)
 	{

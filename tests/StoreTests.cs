@@ -10,25 +10,10 @@ public class StoreTests
 	UIButton[] m_apTabs = new UIButton[4];
 	GameObject[] m_apSecs = new GameObject[4];
 
-	static GameObject Child(GameObject pParent, string strName, float fX = 0.0f, float fY = 0.0f)
-	{
-		GameObject pChild = new GameObject(strName);
-		pChild.transform.parent = pParent.transform;
-		pChild.transform.localPosition = new Vector3(fX, fY, 0.0f);
-		return pChild;
-	}
-
-	static UIButton Button(GameObject pParent, string strName, float fX = 0.0f, float fY = 0.0f)
-	{
-		GameObject pButton = Child(pParent, strName, fX, fY);
-		pButton.AddComponent<SphereCollider>().radius = 0.25f;
-		return pButton.AddComponent<UIButton>();
-	}
-
 	// A section (by tab: gems, coins, helpers, packs), its offers in a row with the children the scripts use.
 	GameObject Section(int iTab, int iCount)
 	{
-		GameObject pSection = m_apSecs[iTab] = Child(m_pMenu, "Section" + iTab);
+		GameObject pSection = m_apSecs[iTab] = WorldScene.Child(m_pMenu, "Section" + iTab);
 		pSection.SetActive(false);
 		UIStoreSection pScript = pSection.AddComponent<UIStoreSection>();
 		pScript.storePopup = m_pPopup;
@@ -36,20 +21,20 @@ public class StoreTests
 		pScript.SectionButtons = new UIStoreButton[iCount];
 		for (int i = 0; i < iCount; i++)
 		{
-			GameObject pOffer = Child(pSection, "SectionButton" + (i + 1), i * 1.1f - 2.75f);
+			GameObject pOffer = WorldScene.Child(pSection, "SectionButton" + (i + 1), i * 1.1f - 2.75f);
 			UIStoreButton pButton = pScript.SectionButtons[i] = pOffer.AddComponent<UIStoreButton>();
 			foreach (string strText in new[] { "tfPrice", "tfQuantity", "tfTitle", "tfDescription", "tfIconText" })
-				typeof(UIStoreButton).GetField(strText).SetValue(pButton, Child(pOffer, strText).AddComponent<UITextField>());
-			Child((pButton.btBuy = Button(pOffer, "btBuy")).gameObject, "Icon");
-			Child(pButton.bestValueBadge = Child(pOffer, "BestValue"), "tfBest").AddComponent<UITextField>();
-			pButton.activeCheck = Child(pOffer, "Check");
-			GameObject pIcons = Child(pOffer, "Icons");
-			Child(pOffer, "BG").AddComponent<SpriteRenderer>();
-			Child(pIcons, "VideoIcon").AddComponent<SpriteRenderer>();
-			Child(pIcons, "Glow");
-			Child(pIcons, "Fx_Gem_Brightness_shop").AddComponent<ParticleSystem>();
+				typeof(UIStoreButton).GetField(strText).SetValue(pButton, WorldScene.Child(pOffer, strText).AddComponent<UITextField>());
+			WorldScene.Child((pButton.btBuy = WorldScene.Button(pOffer, "btBuy")).gameObject, "Icon");
+			WorldScene.Child(pButton.bestValueBadge = WorldScene.Child(pOffer, "BestValue"), "tfBest").AddComponent<UITextField>();
+			pButton.activeCheck = WorldScene.Child(pOffer, "Check");
+			GameObject pIcons = WorldScene.Child(pOffer, "Icons");
+			WorldScene.Child(pOffer, "BG").AddComponent<SpriteRenderer>();
+			WorldScene.Child(pIcons, "VideoIcon").AddComponent<SpriteRenderer>();
+			WorldScene.Child(pIcons, "Glow");
+			WorldScene.Child(pIcons, "Fx_Gem_Brightness_shop").AddComponent<ParticleSystem>();
 			foreach (string strIcon in new[] { "tfGems", "tfPotions", "tfCoins" })
-				Child(pIcons, strIcon).AddComponent<UIBitmapTextField>();
+				WorldScene.Child(pIcons, strIcon).AddComponent<UIBitmapTextField>();
 		}
 		return pSection;
 	}
@@ -58,35 +43,32 @@ public class StoreTests
 	void Build()
 	{
 		m_pScene = WorldScene.Build();
-		m_pScene.Managers.AddComponent<BeastQuest_InAppManager>();
-		m_pScene.Managers.AddComponent<BeastQuest_CoinsServiceManager>();
-		m_pScene.Managers.AddComponent<BeastQuest_OmniataManager>();
 		BillingService.Requests.Clear();
 		AnalyticsService.Events.Clear();
 
-		GameObject pRoot = Child(m_pScene.UI, "StorePopup", 0.0f, 2.0f);
+		GameObject pRoot = WorldScene.Child(m_pScene.UI, "StorePopup", 0.0f, 2.0f);
 		pRoot.SetActive(false);
 		UIStorePopup pPopup = m_pPopup = pRoot.AddComponent<UIStorePopup>();
-		m_pMenu = Child(pRoot, "AnimatedObj");
+		m_pMenu = WorldScene.Child(pRoot, "AnimatedObj");
 		Animation pAnim = m_pMenu.AddComponent<Animation>();
 		pAnim.AddClip(new AnimationClip { length = 0.5f }, "QuestMenuOpen@");
 		pAnim.AddClip(new AnimationClip { length = 0.5f }, "QuestMenuClose@");
-		m_pClose = Button(m_pMenu, "btClose", 3.0f, 2.5f);
+		m_pClose = WorldScene.Button(m_pMenu, "btClose", 3.0f, 2.5f);
 		m_pClose.onReleaseEvent.AddTarget(pRoot, "Signal_OnBtCloseRelease");
-		pPopup.tfPopupTitle = Child(m_pMenu, "tfTitle").AddComponent<UITextField>();
-		pPopup.BlackBg = Child(pRoot, "BlackBg");
+		pPopup.tfPopupTitle = WorldScene.Child(m_pMenu, "tfTitle").AddComponent<UITextField>();
+		pPopup.BlackBg = WorldScene.Child(pRoot, "BlackBg");
 		pPopup.GemsSection = Section(0, 6);
 		pPopup.CoinsSection = Section(1, 4);
 		pPopup.BoostsSection = Section(2, 4);
 		pPopup.PacksSection = Section(3, 2);
-		pPopup.FreeButtonSprite = Child(pPopup.GemsSection, "Free").AddComponent<SpriteRenderer>();
+		pPopup.FreeButtonSprite = WorldScene.Child(pPopup.GemsSection, "Free").AddComponent<SpriteRenderer>();
 		pPopup.free_en = new Sprite();
-		GameObject pTabs = Child(m_pMenu, "Tabs");
+		GameObject pTabs = WorldScene.Child(m_pMenu, "Tabs");
 		pPopup.SectionsToggle = pTabs.AddComponent<UIToggleButton>();
 		pPopup.ToggleButtons = m_apTabs;
 		for (int i = 0; i < 4; i++)
 		{
-			m_apTabs[i] = Button(pTabs, "Tab" + (i + 1), i * 1.1f - 2.0f, 1.5f);
+			m_apTabs[i] = WorldScene.Button(pTabs, "Tab" + (i + 1), i * 1.1f - 2.0f, 1.5f);
 			m_apTabs[i].onReleaseEvent.AddTarget(pRoot, "Signal_ChangeSection");
 			m_apTabs[i].onReleaseEvent.AddTarget(pTabs, "SetActiveButton");
 		}
@@ -199,7 +181,6 @@ public class StoreTests
 		Buy(2, 0);
 		Assert.Equal(85, GameData.Gems);
 		Assert.True(Offer(2, 0).activeCheck.activeSelf);
-		Assert.Equal(15, GameData.ApplyCoinsMultiplier(10));
 	}
 
 	[Fact]

@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal static readonly List<Invocation> s_invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
 		static Touch[] s_nextTouches;
-		static Vector3 s_kNextMouse;
-		static bool s_bNextHeld;
 		static readonly HashSet<KeyCode> s_nextKeys = new HashSet<KeyCode>();
 		static double s_dTime;
 
@@ -41,7 +39,7 @@ namespace UnityEngine
 			Time.fixedDeltaTime = 0.02f; Time.timeScale = 1; Time.frameCount = 0;
 			Input.s_touches = new Touch[0]; Input.s_bHeld = Input.s_bWasHeld = false; Input.s_keys.Clear();
 			Input.mousePosition = Input.acceleration = Vector3.zero;
-			s_nextTouches = null; s_kNextMouse = Vector3.zero; s_bNextHeld = false; s_nextKeys.Clear();
+			s_nextTouches = null; s_nextKeys.Clear();
 			SetScreen(1280, 800);
 			Random.seed = 0;
 		}
@@ -59,10 +57,8 @@ namespace UnityEngine
 		// is never updated nor hit by rays; Object.Instantiate makes live scene copies of it.
 		public static GameObject Prefab(string name) { return new GameObject(name) { m_bAsset = true }; }
 
-		// Input of the next Step: touches for that Step only; the mouse stays until set again
-		// (GetMouseButtonDown on the first Step holding it); a key is down for that Step only.
+		// Input of the next Step: touches for that Step only; a key is down for that Step only.
 		public static void SetTouches(params Touch[] touches) => s_nextTouches = touches;
-		public static void SetMouse(Vector3 position, bool buttonDown) { s_kNextMouse = position; s_bNextHeld = buttonDown; }
 		public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
 		public static void SetAcceleration(Vector3 acceleration) => Input.acceleration = acceleration;
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
@@ -85,8 +81,10 @@ namespace UnityEngine
 			Time.frameCount++;
 			Input.s_touches = s_nextTouches ?? new Touch[0];
 			s_nextTouches = null;
-			Input.mousePosition = s_kNextMouse;
-			Input.s_bWasHeld = Input.s_bHeld; Input.s_bHeld = s_bNextHeld;
+			// As on a phone, touch 0 is the mouse: button 0 is held at its position while it is down.
+			Input.s_bWasHeld = Input.s_bHeld;
+			Input.s_bHeld = Input.touchCount > 0 && Input.s_touches[0].phase != TouchPhase.Ended && Input.s_touches[0].phase != TouchPhase.Canceled;
+			if (Input.touchCount > 0) Input.mousePosition = Input.s_touches[0].position;
 			Input.s_keys.Clear(); Input.s_keys.UnionWith(s_nextKeys); s_nextKeys.Clear();
 
 			var live = new List<MonoBehaviour>();

@@ -22,17 +22,25 @@ namespace UnityEngine
 		public bool loop, mute;
 		bool m_bOn;
 		float m_fEnd;
+		int m_iPlayFrame = -1, m_iPlayIndex;
+		// For the host, not the engine's: the clips it played, one-shots included, in order. Play stops the
+		// clip Play started before, so one started in the same frame is never heard and is not kept.
+		public readonly List<AudioClip> Played = new List<AudioClip>();
 		public bool isPlaying => m_bOn && (loop || Time.time < m_fEnd);
-		public void Play() => PlayDelayed(0);
-		public void PlayDelayed(float delay)
+		public void Play()
 		{
 			if (clip == null) return;
+			if (m_iPlayFrame == Time.frameCount) Played.RemoveAt(m_iPlayIndex);
+			m_iPlayFrame = Time.frameCount;
+			m_iPlayIndex = Played.Count;
+			Played.Add(clip);
 			m_bOn = true;
-			m_fEnd = Time.time + delay + Length(clip);
+			m_fEnd = Time.time + Length(clip);
 		}
 		public void PlayOneShot(AudioClip c, float volumeScale = 1)
 		{
 			if (c == null) return;
+			Played.Add(c);
 			if (!isPlaying) m_fEnd = 0;
 			m_bOn = true;
 			m_fEnd = Mathf.Max(m_fEnd, Time.time + Length(c));
