@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => m_kLocalPos; set => m_kLocalPos = value; }
 		public Quaternion localRotation { get => m_kLocalRot; set => m_kLocalRot = Quaternion.Norm(value); }
 		public Vector3 localScale { get => m_kLocalScale; set => m_kLocalScale = value; }
-		public Vector3 localEulerAngles { get => m_kLocalRot.eulerAngles; set => m_kLocalRot = Quaternion.Euler(value); }
 		public Vector3 position
 		{
 			get { return (object)m_pParent == null ? m_kLocalPos : m_pParent.TransformPoint(m_kLocalPos); }
@@ -28,7 +27,7 @@ namespace UnityEngine
 			get { return (object)m_pParent == null ? m_kLocalRot : m_pParent.rotation * m_kLocalRot; }
 			set { Quaternion q = Quaternion.Norm(value); m_kLocalRot = (object)m_pParent == null ? q : Quaternion.Norm(Quaternion.Inverse(m_pParent.rotation) * q); }
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => (object)m_pParent == null ? m_kLocalScale : Vector3.Scale(m_pParent.lossyScale, m_kLocalScale);
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 up => rotation * Vector3.up;
@@ -36,11 +35,9 @@ namespace UnityEngine
 
 		public Transform parent { get => m_pParent; set => SetParent(value, true); }
 		public Transform root { get { Transform t = this; while ((object)t.m_pParent != null) t = t.m_pParent; return t; } }
-		public int childCount => m_children.Count;
 		public Transform GetChild(int index) => m_children[index];
 		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, m_pParent)) return;
@@ -89,18 +86,10 @@ namespace UnityEngine
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = m_kLocalRot * q;
-			else rotation = q * rotation;
-		}
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
 	}
 
@@ -203,7 +192,6 @@ namespace UnityEngine
 		internal AnimatorStateInfo(int hash, float time) { m_iHash = hash; m_fTime = time; }
 		public int nameHash => m_iHash;
 		public float normalizedTime => m_fTime;
-		public bool IsName(string name) => Animator.StringToHash(name) == m_iHash || Animator.StringToHash("Base Layer." + name) == m_iHash;
 	}
 
 	// States are names only; each state lasts one second, so normalizedTime = seconds in state * speed.
@@ -212,7 +200,6 @@ namespace UnityEngine
 		public float speed = 1;
 		string m_strState;
 		float m_fTime;
-		Dictionary<string, object> m_params = new Dictionary<string, object>();
 		public string currentState => m_strState;
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
@@ -222,13 +209,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer, normalizedTime);
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(StringToHash("Base Layer." + m_strState), m_fTime);
-		public void SetTrigger(string name) => m_params[name] = true;
-		public void SetBool(string name, bool value) => m_params[name] = value;
-		public void SetFloat(string name, float value) => m_params[name] = value;
-		public void SetInteger(string name, int value) => m_params[name] = value;
-		public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool b && b; }
-		public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float f ? f : 0; }
-		public int GetInteger(string name) { object v; return m_params.TryGetValue(name, out v) && v is int i ? i : 0; }
 		public static int StringToHash(string name)
 		{
 			uint h = 2166136261;

@@ -19,8 +19,6 @@ namespace UnityEngine
 
 		// Everything Debug.Log* wrote ("Warning: " / "Error: " before warnings and errors).
 		public static readonly List<string> Log = new List<string>();
-		// Layer names for LayerMask.NameToLayer / GetMask: the engine's built-in ones; add the project's.
-		public static Dictionary<string, int> LayerNames => LayerMask.s_names;
 
 		internal static List<GameObject> Scene() => s_all.FindAll(g => !g.m_bDead && g.InScene);
 		internal static void StopOwned(MonoBehaviour m) { foreach (Coroutine c in s_cos) if (ReferenceEquals(c.m_owner, m)) c.m_bDone = true; }
@@ -35,8 +33,8 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll();
 			Log.Clear();
 			s_dTime = 0;
-			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
-			Time.fixedDeltaTime = 0.02f; Time.timeScale = 1; Time.frameCount = 0;
+			Time.time = Time.deltaTime = 0;
+			Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
 			Input.s_touches = new Touch[0]; Input.s_bHeld = Input.s_bWasHeld = false; Input.s_keys.Clear();
 			Input.mousePosition = Input.acceleration = Vector3.zero;
 			s_nextTouches = null; s_nextKeys.Clear();
@@ -60,7 +58,6 @@ namespace UnityEngine
 		// Input of the next Step: touches for that Step only; a key is down for that Step only.
 		public static void SetTouches(params Touch[] touches) => s_nextTouches = touches;
 		public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
-		public static void SetAcceleration(Vector3 acceleration) => Input.acceleration = acceleration;
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		public static void Run(float seconds, float dt = 1f / 30f)
@@ -73,11 +70,9 @@ namespace UnityEngine
 		// start are the ones updated; those made during the frame start on the next one.
 		public static void Step(float dt = 1f / 30f)
 		{
-			Time.unscaledDeltaTime = dt;
-			Time.deltaTime = Time.fixedDeltaTime = dt * Time.timeScale;
-			s_dTime += Time.deltaTime;
+			Time.deltaTime = Time.fixedDeltaTime = dt;
+			s_dTime += dt;
 			Time.time = (float)s_dTime;
-			Time.realtimeSinceStartup += dt;
 			Time.frameCount++;
 			Input.s_touches = s_nextTouches ?? new Touch[0];
 			s_nextTouches = null;

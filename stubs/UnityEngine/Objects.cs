@@ -10,20 +10,9 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	public class HideInInspector : Attribute { }
-	public class SerializeField : Attribute { }
-	public class ExecuteInEditMode : Attribute { }
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
-	public class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type t) => m_Type0 = t;
-		public RequireComponent(Type t, Type t1) : this(t) => m_Type1 = t1;
-		public RequireComponent(Type t, Type t1, Type t2) : this(t, t1) => m_Type2 = t2;
-	}
 
 	public class Object
 	{
@@ -32,7 +21,6 @@ namespace UnityEngine
 		internal bool m_bDead;
 		string m_strName;
 		public virtual string name { get => m_strName; set => m_strName = value; }
-		public int GetInstanceID() => m_iId;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && !this;
 		public override int GetHashCode() => m_iId;
@@ -46,9 +34,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if (obj) EngineHost.s_destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) => Kill(obj);
-		// One scene is ever loaded, so nothing needs to be kept across loads.
-		public static void DontDestroyOnLoad(Object target) { }
 		public static T FindObjectOfType<T>() where T : Object => (T)FindAll(typeof(T)).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T)).Cast<T>().ToArray();
 
@@ -207,7 +192,6 @@ namespace UnityEngine
 		// In the scene (not under a prefab made by EngineHost.Prefab) and active.
 		internal bool InScene => !m_tr.root.m_go.m_bAsset;
 		internal bool Live => !m_bDead && InScene && activeInHierarchy;
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -226,9 +210,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type t)
 		{
-			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.m_go = this;
 			m_comps.Add(c);
@@ -263,23 +244,14 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) => Deliver(methodName, null, options, false);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = 0) => Deliver(methodName, value, options, false);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => Deliver(methodName, null, options, true);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = 0) => Deliver(methodName, value, options, true);
-
-		void Deliver(string m, object arg, SendMessageOptions o, bool down)
-		{
-			if (!Send(m, arg, down) && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver!");
-		}
-		bool Send(string m, object arg, bool down)
+		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = 0)
 		{
 			bool any = false;
-			if (!activeInHierarchy) return false;
-			foreach (Component c in m_comps.ToArray())
-				if (c is MonoBehaviour mb && !mb.m_bDead) any |= Msg.Call(mb, m, arg);
-			if (down) foreach (Transform t in m_tr.m_children.ToArray()) any |= t.m_go.Send(m, arg, true);
-			return any;
+			if (activeInHierarchy)
+				foreach (Component c in m_comps.ToArray())
+					if (c is MonoBehaviour mb && !mb.m_bDead) any |= Msg.Call(mb, methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -294,11 +266,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject g in EngineHost.Scene()) if (g.activeInHierarchy && g.tag == tag) return g;
-			return null;
-		}
 	}
 
 	public class Component : Object
@@ -309,7 +276,6 @@ namespace UnityEngine
 		public Transform transform => m_go.m_tr;
 		public override string name { get => m_go.name; set => m_go.name = value; }
 		public string tag { get => m_go.tag; set => m_go.tag = value; }
-		public bool CompareTag(string t) => m_go.tag == t;
 		public Component GetComponent(Type t) => m_go.GetComponent(t);
 		public T GetComponent<T>() => m_go.GetComponent<T>();
 		public T[] GetComponents<T>() => m_go.GetComponents<T>();
@@ -318,15 +284,10 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
 		public void SendMessage(string methodName, SendMessageOptions options) => m_go.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = 0) => m_go.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => m_go.BroadcastMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = 0) => m_go.BroadcastMessage(methodName, value, options);
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Collider collider => GetComponent<Collider>();
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Renderer renderer => GetComponent<Renderer>();
-		public Animation animation => GetComponent<Animation>();
-		public Camera camera => GetComponent<Camera>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 	}
 
 	public class Behaviour : Component
@@ -345,7 +306,6 @@ namespace UnityEngine
 				else if (!value && m.m_bLive) { m.m_bLive = false; Msg.Call(m, "OnDisable"); }
 			}
 		}
-		public bool isActiveAndEnabled => m_bEnabled && m_go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -363,13 +323,8 @@ namespace UnityEngine
 			c.Step();
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_bDone = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in EngineHost.s_cos) if (c.m_e == routine) c.m_bDone = true; }
 		public void StopAllCoroutines() => EngineHost.StopOwned(this);
 		public void Invoke(string methodName, float time) { EngineHost.s_invokes.Add(new EngineHost.Invocation { m_owner = this, m_strName = methodName, m_fAt = Time.time + time }); }
-		public void CancelInvoke() => EngineHost.s_invokes.RemoveAll(i => i.m_owner == this);
-		public void CancelInvoke(string methodName) => EngineHost.s_invokes.RemoveAll(i => i.m_owner == this && i.m_strName == methodName);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }

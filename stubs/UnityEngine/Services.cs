@@ -1,17 +1,17 @@
 // Plain stand-in for the engine's API: Time, Input, Screen, PlayerPrefs (in memory), Debug (into
-// EngineHost.Log) and Application. The host (EngineHost) sets the clock, the input and the screen.
+// EngineHost.Log). The host (EngineHost) sets the clock, the input and the screen.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId, tapCount;
-		public Vector2 position, deltaPosition;
+		public int fingerId;
+		public Vector2 position;
 		public TouchPhase phase;
 	}
 
@@ -20,11 +20,7 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime { get; internal set; } = 0.02f;
-		public static float unscaledDeltaTime { get; internal set; }
-		// Counts the host's frames, not the wall clock, so runs repeat exactly.
-		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float timeScale { get; set; } = 1;
 	}
 
 	public static class Input
@@ -34,14 +30,10 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
 		public static int touchCount => s_touches.Length;
 		public static Touch GetTouch(int index) => s_touches[index];
-		public static Touch[] touches => (Touch[])s_touches.Clone();
 		public static Vector3 mousePosition { get; internal set; }
 		public static Vector3 acceleration { get; internal set; }
 		public static bool GetMouseButtonDown(int button) => button == 0 && s_bHeld && !s_bWasHeld;
-		public static bool GetMouseButton(int button) => button == 0 && s_bHeld;
-		public static bool GetMouseButtonUp(int button) => button == 0 && !s_bHeld && s_bWasHeld;
 		public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key);
-		public static bool GetKey(KeyCode key) => s_keys.Contains(key);
 	}
 
 	public static class Screen
@@ -54,13 +46,10 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
 		public static int GetInt(string key, int defaultValue = 0) { object v; return s_values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { object v; return s_values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return s_values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) => s_values[key] = value;
-		public static void SetFloat(string key, float value) => s_values[key] = value;
 		public static void SetString(string key, string value) => s_values[key] = value;
 		public static bool HasKey(string key) => s_values.ContainsKey(key);
-		public static void DeleteKey(string key) => s_values.Remove(key);
 		public static void DeleteAll() => s_values.Clear();
 		// The values live in memory only, so there is nothing to write.
 		public static void Save() { }
@@ -71,15 +60,9 @@ namespace UnityEngine
 		public static void Log(object message, Object context = null) => EngineHost.Log.Add(message + "");
 		public static void LogWarning(object message, Object context = null) => EngineHost.Log.Add("Warning: " + message);
 		public static void LogError(object message, Object context = null) => EngineHost.Log.Add("Error: " + message);
-		public static void LogException(Exception exception, Object context = null) => LogError(exception);
 		// Nothing is drawn and no debugger is attached: these do nothing.
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0, bool depthTest = true) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0, bool depthTest = true) { }
 		public static void DebugBreak() { }
-	}
-
-	public static class Application
-	{
-		public static bool isEditor => false;
 	}
 }
