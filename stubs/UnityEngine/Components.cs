@@ -133,19 +133,17 @@ namespace UnityEngine
 	{
 		public string name;
 		public AnimationClip clip;
-		public float time, speed = 1, weight;
+		public float time;
 		public bool enabled;
 		public float length => clip != null ? clip.length : 0;
-		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
 	}
 
-	// A played state's time runs by deltaTime * speed each frame; at its length it stops there.
+	// A played state's time runs by deltaTime each frame; at its length it stops there.
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		List<AnimationState> m_states = new List<AnimationState>();
 		public AnimationState this[string name] => m_states.Find(s => s.name == name);
-		public bool isPlaying => m_states.Exists(s => s.enabled);
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public void AddClip(AnimationClip c, string newName)
 		{
@@ -164,13 +162,11 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			if (s == null) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
-			foreach (AnimationState o in m_states) if (o != s) { o.enabled = false; o.weight = 0; }
+			foreach (AnimationState o in m_states) if (o != s) o.enabled = false;
 			if (!s.enabled) s.time = 0;
-			s.enabled = true; s.weight = 1;
+			s.enabled = true;
 			return true;
 		}
-		public bool CrossFade(string name, float fadeLength = 0.3f) => Play(name);
-		public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0; }
 		// No pose is computed, so there is nothing to sample.
 		public void Sample() { }
@@ -179,7 +175,7 @@ namespace UnityEngine
 			foreach (AnimationState s in m_states)
 			{
 				if (!s.enabled) continue;
-				s.time += dt * s.speed;
+				s.time += dt;
 				if (s.time >= s.length) { s.time = s.length; s.enabled = false; }
 			}
 		}

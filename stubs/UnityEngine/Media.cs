@@ -6,27 +6,25 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
+	public enum TextAnchor { UpperLeft, UpperCenter }
 
 	public class AudioClip : Object
 	{
 		public float length = 1;
 	}
 
-	// Plays for its clip's length (over the pitch) of game time, or until stopped when looping.
+	// Plays for its clip's length (over the pitch) of game time.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool loop, mute;
 		bool m_bOn;
 		float m_fEnd;
 		int m_iPlayFrame = -1, m_iPlayIndex;
 		// For the host, not the engine's: the clips it played, one-shots included, in order. Play stops the
 		// clip Play started before, so one started in the same frame is never heard and is not kept.
 		public readonly List<AudioClip> Played = new List<AudioClip>();
-		public bool isPlaying => m_bOn && (loop || Time.time < m_fEnd);
+		public bool isPlaying => m_bOn && Time.time < m_fEnd;
 		public void Play()
 		{
 			if (clip == null) return;
@@ -50,7 +48,6 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Sprite : Object { }
 	public class Font : Object { }
 
@@ -70,10 +67,9 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		static readonly Type[] s_blanks = { typeof(AudioClip), typeof(Texture), typeof(Texture2D), typeof(Sprite), typeof(Material), typeof(AnimationClip), typeof(Font) };
+		static readonly Type[] s_blanks = { typeof(AudioClip), typeof(Texture), typeof(Sprite), typeof(Material), typeof(AnimationClip), typeof(Font) };
 		internal static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
 
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		// Text from the Resources folder beside the program; a blank placeholder for sound and art.
 		public static Object Load(string path, Type systemTypeInstance)
@@ -92,7 +88,7 @@ namespace UnityEngine
 			if (systemTypeInstance == typeof(GameObject)) o = EngineHost.Prefab(name);
 			else if (Array.IndexOf(s_blanks, systemTypeInstance) >= 0)
 			{
-				o = (Object)Activator.CreateInstance(systemTypeInstance == typeof(Texture) ? typeof(Texture2D) : systemTypeInstance);
+				o = (Object)Activator.CreateInstance(systemTypeInstance);
 				o.name = name;
 			}
 			if (o != null) s_loaded[key] = o;
@@ -102,10 +98,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		bool m_bOwnMaterial;
 		// As in the engine, the first read makes this renderer its own copy of the shared material.
 		public Material material
@@ -133,43 +127,19 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class LineRenderer : Renderer
-	{
-		public bool useWorldSpace = true;
-		public float startWidth = 1, endWidth = 1;
-		public Color startColor = Color.white, endColor = Color.white;
-		Vector3[] m_positions = new Vector3[2];
-		public void SetVertexCount(int count) => Array.Resize(ref m_positions, count);
-		public void SetPosition(int index, Vector3 position) => m_positions[index] = position;
-		public Vector3 GetPosition(int index) => m_positions[index];
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-	}
+	public class LineRenderer : Renderer { }
 
 	public class TextMesh : Component
 	{
 		public string text;
-		public Font font;
 		public int fontSize;
-		public float characterSize = 1;
 		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Color color = Color.white;
 	}
 
-	// Only whether it plays is kept; with children, the systems below it follow.
+	// No particles are simulated or drawn, so playing and stopping change nothing to see.
 	public class ParticleSystem : Component
 	{
-		bool m_bPlaying;
-		public bool isPlaying => m_bPlaying;
-		public void Play(bool withChildren = true) => Set(true, withChildren);
-		public void Stop(bool withChildren = true) => Set(false, withChildren);
-		// No particles are simulated, so there are none to clear.
-		public void Clear(bool withChildren = true) { }
-		void Set(bool on, bool withChildren)
-		{
-			if (!withChildren) { m_bPlaying = on; return; }
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_bPlaying = on;
-		}
+		public void Play(bool withChildren = true) { }
+		public void Stop(bool withChildren = true) { }
 	}
 }

@@ -28,8 +28,6 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) { bool ba = a, bb = b; return ba && bb ? ReferenceEquals(a, b) : ba == bb; }
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 		public static void Destroy(Object obj) => Destroy(obj, 0);
@@ -275,8 +273,6 @@ namespace UnityEngine
 		public GameObject gameObject => m_go;
 		public Transform transform => m_go.m_tr;
 		public override string name { get => m_go.name; set => m_go.name = value; }
-		public string tag { get => m_go.tag; set => m_go.tag = value; }
-		public Component GetComponent(Type t) => m_go.GetComponent(t);
 		public T GetComponent<T>() => m_go.GetComponent<T>();
 		public T[] GetComponents<T>() => m_go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
