@@ -38,7 +38,7 @@ namespace UnityEngine
 			Input.s_touches = new Touch[0]; Input.s_bHeld = Input.s_bWasHeld = false; Input.s_keys.Clear();
 			Input.mousePosition = Input.acceleration = Vector3.zero;
 			s_nextTouches = null; s_nextKeys.Clear();
-			SetScreen(1280, 800);
+			Screen.width = 1280; Screen.height = 800;
 			Random.seed = 0;
 		}
 
@@ -58,7 +58,6 @@ namespace UnityEngine
 		// Input of the next Step: touches for that Step only; a key is down for that Step only.
 		public static void SetTouches(params Touch[] touches) => s_nextTouches = touches;
 		public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		public static void Run(float seconds, float dt = 1f / 30f)
 		{
