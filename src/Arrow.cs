@@ -32,7 +32,7 @@ public class Arrow : MonoBehaviour {
 	{
 		// An arrow that never hits anything is removed after 2 seconds; OnImpact starts a new
 		// 3-second lifetime.
-		Destroy(gameObject, 2.0f);
+		Invoke("DestroyIfUnused", 2.0f);
 		
 		if(ArrowType == ArrowTypes.Normal)
 		{
@@ -49,6 +49,12 @@ public class Arrow : MonoBehaviour {
 	void Start()
 	{
 		prevPos = transform.position;
+	}
+
+	void DestroyIfUnused()
+	{
+		if(!Used)
+			Destroy(gameObject);
 	}
 	
 	public void OnImpact(GameObject kTarget)

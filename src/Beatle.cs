@@ -125,8 +125,7 @@ public class Beatle : MonoBehaviour
 			m_kRotToReach = Quaternion.LookRotation(vDir);
 		}
 		
-		// This Slerp target is built from the current rotation, not from m_kRotToReach.
-		gameObject.transform.rotation = Quaternion.Slerp (gameObject.transform.rotation, new Quaternion(0, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w), TimeManager.deltaTime * 4.0f);
+		gameObject.transform.rotation = Quaternion.Slerp (gameObject.transform.rotation, m_kRotToReach, TimeManager.deltaTime * 4.0f);
 	}
 	
 	// Update is called once per frame

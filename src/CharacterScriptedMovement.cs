@@ -49,8 +49,7 @@ public class CharacterScriptedMovement : MonoBehaviour
     {
         get
         {
-            // A start time of exactly zero passes the check in Update but reports false here.
-            return easingStartTime > 0f;
+            return easingStartTime >= 0f;
         }
     }
 
@@ -120,12 +119,13 @@ public class CharacterScriptedMovement : MonoBehaviour
     {
         actionTaken = false;
         actionTakenTwo = false;
-        // With no easing the character snaps into place and no move is started, so isMoving stays
-        // as it was.
+        // With no easing the character snaps into place and any move still running is ended, so
+        // Update does not pull it back toward the old target.
         if (_easingType == CameraManager.EasingTypes.None)
         {
             transform.position = targetPos;
             transform.rotation = targetRot;
+            easingStartTime = -1f;
         }
         else
         {

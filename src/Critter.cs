@@ -431,9 +431,8 @@ public class Critter : MonoBehaviour
         if (rigidbody.isKinematic) return;
         if (!m_bUpdatePhy) return;
 
-        // Both moving and escaping critters are handled in this first branch; the ESCAPE branch
-        // below is entered only when movable is false, so its inner movable test never passes.
-        if (movable)
+        // Escaping critters take the ESCAPE branch, faster and without turning when they stay.
+        if (movable && State != States.ESCAPE)
         {
 			rigidbody.MovePosition(Vector3.MoveTowards(rigidbody.position, m_kNextPos, SPEED * Time.fixedDeltaTime));
             UpdateRotation();

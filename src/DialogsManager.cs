@@ -27,6 +27,9 @@ public class DialogsManager : MonoBehaviour {
 	public bool IsInDialog = false;
 
 	protected GameObject currentDialogCallerGO = null;
+
+	// Counts shown lines and closes, so a story line's timer acts only on the line that started it.
+	private int m_iDialogSerial = 0;
 	
 	public static DialogsManager Instance = null;
 
@@ -82,6 +85,7 @@ public class DialogsManager : MonoBehaviour {
 		IsInDialog = true;
 									
 		CurrentDialog = pDialog;
+		m_iDialogSerial++;
 
 		currentDialogCallerGO = callerGO;
 		
@@ -210,13 +214,16 @@ public class DialogsManager : MonoBehaviour {
 	IEnumerator CloseDialog (float fTime)
 	{
 
-		// Checks the dialog current when the coroutine starts, before the wait.
+		// Checks the dialog current when the coroutine starts, before the wait; after it, a line that
+		// was skipped, ended or replaced meanwhile is left alone.
 		if (CurrentDialog == null || CurrentDialog.Duration <= 0)
 			yield break;
 		
+		int iSerial = m_iDialogSerial;
 		yield return new WaitForSeconds (fTime);
 		
-		NextDialog();
+		if (iSerial == m_iDialogSerial)
+			NextDialog();
 	}
 	
 	/// <summary>
@@ -268,6 +275,7 @@ public class DialogsManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator EndDialog ()
 	{
+		m_iDialogSerial++;
 		if (CurrentDialog.FadeAfterDialog)
 		{
 			UIRoot.Instance.FadeToBlack (1);

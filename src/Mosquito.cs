@@ -60,6 +60,7 @@ public class Mosquito : MonoBehaviour
 
         m_fWanderTimer = TimeManager.time;
         m_fNextWander = 1f;
+        m_kWanderPos = m_kStartPos;
     }
 
     void Die()

@@ -239,7 +239,7 @@ public class PlayerInputs : MonoBehaviour
 
             lastTouchTime = -1;
             deltaX = deltaY = 0;
-            waitClear = false;
+            waitClear = true;
             touchStarted = false;
         }
 

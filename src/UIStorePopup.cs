@@ -226,7 +226,7 @@ public class UIStorePopup : MonoBehaviour
 		BoostsSection.SetActive( true );
 		// Everything from here on runs one frame later, after RefreshPopup has already returned.
 		yield return new WaitForEndOfFrame();
-		// Sized for four helpers, replacing the three-entry default for helperCurrencyType.
+		// Sized for the four helpers.
 		UIStoreSection.helperCosts = new float[4];
 		UIStoreSection.helperCurrencyType = new BeastQuestDataLoader.CurrencyType[4];
 		

@@ -22,7 +22,7 @@ public class UIStoreSection : MonoBehaviour
 	public static int[] 	packsCoinsPrize = new int[2] { 750, 2000 };
 	
 	public static float[]		helperCosts = new float[4] { 2.99f, 2.99f, 2.99f, 2.99f };
-	public static BeastQuestDataLoader.CurrencyType[]	helperCurrencyType = new BeastQuestDataLoader.CurrencyType[]{BeastQuestDataLoader.CurrencyType.CASH,BeastQuestDataLoader.CurrencyType.CASH, BeastQuestDataLoader.CurrencyType.CASH};
+	public static BeastQuestDataLoader.CurrencyType[]	helperCurrencyType = new BeastQuestDataLoader.CurrencyType[]{BeastQuestDataLoader.CurrencyType.CASH,BeastQuestDataLoader.CurrencyType.CASH, BeastQuestDataLoader.CurrencyType.CASH, BeastQuestDataLoader.CurrencyType.CASH};
 	
 	public UIStorePopup 		storePopup;
 	public UIStoreButton[]		SectionButtons;

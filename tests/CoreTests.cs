@@ -80,14 +80,15 @@ public class CoreTests
 		Assert.Equal(5, GameData.ApplyCoinsMultiplier(3));
 	}
 
-	static void Swipe(Vector2 kStep)
+	// Five moves of kStep, then five of kTurn, in one stroke.
+	static void Swipe(Vector2 kStep, Vector2 kTurn = default)
 	{
 		Vector2 kPos = new Vector2(640.0f, 400.0f);
 		EngineHost.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = kPos });
 		EngineHost.Step();
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 10; i++)
 		{
-			kPos += kStep;
+			kPos += i < 5 ? kStep : kTurn;
 			EngineHost.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = kPos });
 			EngineHost.Step();
 		}
@@ -111,6 +112,11 @@ public class CoreTests
 		Assert.Equal(PlayerFightLogic.PlayerAttackTypes.downUp, pFight.CurrentAttack);
 		Assert.Equal(2, pFight.AttackCount);
 		Assert.Equal(2, pBattle.SwipeCount);
+
+		// A stroke that turns after its swipe fired sends no second swipe.
+		Swipe(new Vector2(20.0f, 0.0f), new Vector2(0.0f, 20.0f));
+		Assert.Equal(PlayerFightLogic.PlayerAttackTypes.leftToRight, pFight.CurrentAttack);
+		Assert.Equal(3, pBattle.SwipeCount);
 	}
 
 	[Theory]

@@ -141,6 +141,17 @@ public class DialogsTests
 		d.EndAllDialog();
 		Run(0.3f);
 		Assert.True(Hud(s) && r.Got == "done Hint;");
+		// A timed line ended early: its timer leaves the next conversation open.
+		Dialog l = Line(d, "Dusk");
+		l.Duration = 1;
+		d.ShowDialog(l);
+		d.EndAllDialog();
+		Run(0.5f);
+		d.ShowDialog("Hint", r.gameObject);
+		Run(0.7f);
+		Assert.True(d.DialogStoryGUI.activeSelf && r.Got == "done Hint;");
+		d.EndAllDialog();
+		Run(0.3f);
 		d.ShowDialog("Stay", null);
 		d.SkipDialog();
 		Run(0.5f);
@@ -219,6 +230,13 @@ public class DialogsTests
 		c.SendMessage("OnStopImmediately");
 		Run(1.5f);
 		Assert.Equal(2, c.transform.position.x, 1);
+
+		// A snap ends the move still running.
+		m.OnSetScriptedMovement(Vector3.right * 4, kEnd, CameraManager.EasingTypes.Linear, 2, true, 0, false, 0, true);
+		Run(0.5f);
+		m.OnSetScriptedMovement(Vector3.forward, kEnd, CameraManager.EasingTypes.None, 0, true, 0, false, 0, true);
+		Run(0.5f);
+		Assert.True(c.transform.position == Vector3.forward && !m.isMoving);
 	}
 
 	[Fact]

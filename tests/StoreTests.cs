@@ -10,6 +10,10 @@ public class StoreTests
 	UIButton[] m_apTabs = new UIButton[4];
 	GameObject[] m_apSecs = new GameObject[4];
 
+	// The helpers' fallback currencies, kept before any test refills them from the catalogue.
+	static readonly BeastQuestDataLoader.CurrencyType[] s_aeHelperFallback;
+	static StoreTests() { s_aeHelperFallback = UIStoreSection.helperCurrencyType; }
+
 	// A section (by tab: gems, coins, helpers, packs), its offers in a row with the children the scripts use.
 	GameObject Section(int iTab, int iCount)
 	{
@@ -156,6 +160,12 @@ public class StoreTests
 	public void CashOffersAreGivenWhenBillingPaysAndGemHelpersForGems()
 	{
 		Open();
+		// A paid fourth helper, granted before the helpers' catalogue refill, on the fallback values.
+		UIStoreSection.helperCurrencyType = s_aeHelperFallback;
+		m_apSecs[2].SetActive(true);
+		m_apSecs[2].SendMessage("AddHelperById", 3);
+		Assert.True(GameData.HasCollector && Offer(2, 3).activeCheck.activeSelf);
+
 		Tab(2);
 		Buy(2, 0);
 		Assert.False(GameData.HasCoinsDoubler);
