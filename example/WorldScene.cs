@@ -66,8 +66,7 @@ public class WorldScene
 
 		// The quests are children of the quest manager, in place before it wakes.
 		GameObject pQuests = new GameObject("Quests");
-		Quest pQuest = new GameObject("ScareTheBeetles").AddComponent<Quest>();
-		pQuest.transform.parent = pQuests.transform;
+		Quest pQuest = Child(pQuests, "ScareTheBeetles").AddComponent<Quest>();
 		pQuest.Steps = new QuestStep[] { new QuestStep { EventName = "GenericTaskDone", Target = "ScareBeetles", Required = 3 } };
 		pQuests.AddComponent<QuestManager>();
 

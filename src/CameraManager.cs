@@ -55,7 +55,7 @@ public class CameraManager : MonoBehaviour
 		float t;
 		do
 		{
-			t = fTime <= 0.0f ? 1.0f : Mathf.Clamp01((TimeManager.time - fStart) / fTime);
+			t = GetEasingValue(EasingTypes.Linear, fStart, fTime);
 			Transform pPlayer = WorldGame.Instance.PlayerTransform;
 			transform.position = Vector3.Lerp(kFrom, pPlayer.position - pPlayer.forward * Distance + Vector3.up * Height, t);
 			transform.LookAt(pPlayer.position);

@@ -15,9 +15,7 @@ public class CreaturesTests
 		foreach (string s in astrSteps)
 		{
 			string[] a = ((s.Contains(":") ? "" : "GenericTaskDone:") + s).Split(':');
-			Quest pQuest = new GameObject(a[1]).AddComponent<Quest>();
-			pQuest.transform.parent = pQuests.transform;
-			pQuest.Steps = new[] { new QuestStep { EventName = a[0], Target = a[1], Required = 9 } };
+			WorldScene.Child(pQuests, a[1]).AddComponent<Quest>().Steps = new[] { new QuestStep { EventName = a[0], Target = a[1], Required = 9 } };
 		}
 		pQuests.AddComponent<QuestManager>();
 	}
