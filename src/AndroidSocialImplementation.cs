@@ -147,8 +147,8 @@ public class AndroidSocialImplementation : MonoBehaviour, SocialImplementation
 		int currProgress = Mathf.FloorToInt(perc);	
 		// For example, perc 2.7 floors to 2. With 2 already sent, the diff is 0 and the method
 		// returns.
-		int lastProgresssSent = progressSentByAchievementId[achievementId];
-		int progressDiff = currProgress - lastProgresssSent;
+		int lastProgressSent = progressSentByAchievementId[achievementId];
+		int progressDiff = currProgress - lastProgressSent;
 		if (progressDiff <= 0) {return;}
 		Log ("ReportAchievementDone - id: " + achievementId + " - progress: " + perc + " - progressDiff: " + progressDiff);
 		PlayGameServices.incrementAchievement(achievementId, progressDiff);
@@ -252,16 +252,16 @@ public class AndroidSocialImplementation : MonoBehaviour, SocialImplementation
 					
 					
 					// A timestamp other than -1 is read as already unlocked.
-					bool achievmentUnlockedInMeta = (achievementsMeta[i].lastUpdatedTimestamp != -1);
+					bool achievementUnlockedInMeta = (achievementsMeta[i].lastUpdatedTimestamp != -1);
 					if (achievementUnlockedById.ContainsKey(achId))
 					{
-						achievementUnlockedById[achId] = achievmentUnlockedInMeta;
+						achievementUnlockedById[achId] = achievementUnlockedInMeta;
 					}
 					else
 					{
 						// Ids not produced by the enum are added here only, so the other two
 						// dictionaries never hold them.
-						achievementUnlockedById.Add (achId, achievmentUnlockedInMeta);
+						achievementUnlockedById.Add (achId, achievementUnlockedInMeta);
 					}
 				}
 				
@@ -285,15 +285,15 @@ public class AndroidSocialImplementation : MonoBehaviour, SocialImplementation
 	void 	unlockAchievementFailedEvent (string achievementId, string error) {Log ("unlockAchievementFailedEvent: " + achievementId + " - error: " + error);}
 	void 	unlockAchievementSucceededEvent (string achievementId, bool newlyUnlocked) 
 	{
-		bool achievmentUnlockedInMeta  = false;
+		bool achievementUnlockedInMeta  = false;
 		if (achievementUnlockedById.ContainsKey(achievementId))
 		{
 			// True only when the local record said not yet unlocked. A repeated success event for
 			// the same id therefore passes false.
-			achievmentUnlockedInMeta = !achievementUnlockedById[achievementId];
+			achievementUnlockedInMeta = !achievementUnlockedById[achievementId];
 		}
-		Log ("unlockAchievementSucceededEvent: " + achievementId + " - newlyUnlocked: " + newlyUnlocked + " - from meta: " + achievmentUnlockedInMeta + " - meta available: " + achievementUnlockedById.ContainsKey(achievementId)); 
-		OnAchievementSent(achievementId, achievmentUnlockedInMeta);
+		Log ("unlockAchievementSucceededEvent: " + achievementId + " - newlyUnlocked: " + newlyUnlocked + " - from meta: " + achievementUnlockedInMeta + " - meta available: " + achievementUnlockedById.ContainsKey(achievementId)); 
+		OnAchievementSent(achievementId, achievementUnlockedInMeta);
 		// Indexer assignment also adds an id that was not seen before.
 		achievementUnlockedById[achievementId] = true;
 	}

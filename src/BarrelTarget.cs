@@ -104,8 +104,8 @@ public class BarrelTarget : MonoBehaviour
 			GameData.AddGold(coins_reward, giveEurozionEffects:true, useBonusMultiplier:true);
 		}
 
-		var rock = Instantiate(DestroyedPrefab, transform.position, Quaternion.identity) as GameObject;
-		Destroy(rock, 5.0f);
+		var debris = Instantiate(DestroyedPrefab, transform.position, Quaternion.identity) as GameObject;
+		Destroy(debris, 5.0f);
 
 		// Bow challenge barrels are only deactivated so the challenge can show them again; others
 		// either regrow or are destroyed.

@@ -228,9 +228,7 @@ public class BatTarget : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Despite its name this holds the current time, not a frame delta; all timers compare
-		// against it.
-		float fDeltaTime = TimeManager.time;
+		float fTime = TimeManager.time;
 	
 		if (Falling)
 		{
@@ -240,10 +238,10 @@ public class BatTarget : MonoBehaviour
 				EndFall();
 				return;
 			}
-			else if (fDeltaTime - m_fFallTimer > 0.5f)
+			else if (fTime - m_fFallTimer > 0.5f)
 			{
 				// Fall ends after 5 seconds even if the ground point was never reached.
-				if (fDeltaTime - m_fFallTimer > 5.0f)
+				if (fTime - m_fFallTimer > 5.0f)
 				{
 					// Force a fall finish
 					EndFall();
@@ -254,9 +252,9 @@ public class BatTarget : MonoBehaviour
 		
 		if (Wander && !Falling && !Dead)
 		{
-			if ((fDeltaTime - m_fFlapTimer) > m_fNextFlap)
+			if ((fTime - m_fFlapTimer) > m_fNextFlap)
 			{
-				m_fFlapTimer = fDeltaTime;
+				m_fFlapTimer = fTime;
 				// The next flap sound comes 0.4 to 1.75 seconds later, with a random pitch.
 				m_fNextFlap = UnityEngine.Random.Range(0.4f, 1.75f);
 
@@ -268,9 +266,9 @@ public class BatTarget : MonoBehaviour
 				}
 			}
 			
-			if ((fDeltaTime - m_fWanderTimer) > m_fNextWander)
+			if ((fTime - m_fWanderTimer) > m_fNextWander)
 			{
-				m_fWanderTimer = fDeltaTime;
+				m_fWanderTimer = fTime;
 				// With WanderFrequency 2 the next target is picked after 2 to 3 seconds.
 				m_fNextWander = UnityEngine.Random.Range(WanderFrequency, WanderFrequency * 1.5f);
 				

@@ -10,7 +10,7 @@ public class FishingBobber : MonoBehaviour {
     private Vector3 m_kGotoPos;
     private float m_fTimer;
     private float m_fNextActionTime;
-    private float FastSpeed = 0;
+    private float m_fSpeedFactor = 0;
     private UIFishingHUD.FishMarkerDirection m_eDir = UIFishingHUD.FishMarkerDirection.NONE;
 
     void Awake()
@@ -43,7 +43,7 @@ public class FishingBobber : MonoBehaviour {
         // fish pulls.
         if (TimeManager.time - m_fTimer > m_fNextActionTime)
         {
-            if (FastSpeed == 1)
+            if (m_fSpeedFactor == 1)
                 m_fNextActionTime = UnityEngine.Random.Range(0.4f, 0.8f);
             else
                 m_fNextActionTime = UnityEngine.Random.Range(0.2f, 0.4f);
@@ -54,9 +54,9 @@ public class FishingBobber : MonoBehaviour {
 
         if (transform.position != m_kGotoPos)
         {
-            // Eases toward the target. While a fish pulls, FastSpeed 35 makes this 35 times faster
-            // than the idle drift; before the first NextPos, FastSpeed 0 keeps the float still.
-            transform.position = Vector3.Lerp(transform.position, m_kGotoPos, TimeManager.deltaTime * 0.06f * FastSpeed);
+            // Eases toward the target. While a fish pulls, a speed factor of 35 makes this 35 times
+            // faster than the idle drift; before the first NextPos, a factor of 0 keeps it still.
+            transform.position = Vector3.Lerp(transform.position, m_kGotoPos, TimeManager.deltaTime * 0.06f * m_fSpeedFactor);
         }
         
 	}
@@ -71,22 +71,22 @@ public class FishingBobber : MonoBehaviour {
 
         if (m_eDir == UIFishingHUD.FishMarkerDirection.NONE)
         {
-            FastSpeed = 1;
+            m_fSpeedFactor = 1;
 
             m_kGotoPos = new Vector3(m_kStartPos.x + UnityEngine.Random.Range(-0.6f, 0.6f), m_kStartPos.y, m_kStartPos.z + UnityEngine.Random.Range(-0.6f, 0.6f));
         }
         else if (m_eDir == UIFishingHUD.FishMarkerDirection.LEFT)
         {
-            WatSplash();
-            FastSpeed = 35;
+            WaterSplash();
+            m_fSpeedFactor = 35;
             // A fish pulling left moves the float up to 1.6 units toward negative x and z; pulling
             // right does the same toward positive x and z.
             m_kGotoPos = new Vector3(m_kStartPos.x + UnityEngine.Random.Range(-1.6f, 0), m_kStartPos.y, m_kStartPos.z + UnityEngine.Random.Range(-1.6f, 0.0f));
         }
         else if (m_eDir == UIFishingHUD.FishMarkerDirection.RIGHT)
         {
-            WatSplash();
-            FastSpeed = 35;
+            WaterSplash();
+            m_fSpeedFactor = 35;
             m_kGotoPos = new Vector3(m_kStartPos.x + UnityEngine.Random.Range(0, 1.6f), m_kStartPos.y, m_kStartPos.z + UnityEngine.Random.Range(0, 1.6f));
         }
     }
@@ -98,7 +98,7 @@ public class FishingBobber : MonoBehaviour {
         m_pAnim.Play("BobberJump@");
     }
 
-    void WatSplash()
+    void WaterSplash()
     {
 		// Splashes about one time in four; Range(0, 4) returns 0 to 3.
 		if ( 0 != UnityEngine.Random.Range(0, 4) )

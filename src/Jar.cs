@@ -57,11 +57,11 @@ public class Jar : MonoBehaviour
 			// One chance in the configured value for a gem: Range(0, n) is uniform over 0..n-1, so
 			// a value of 20 gives 1 in 20, and a value of 1 or less never gives a gem.
 			int randProb = Random.Range(0, probability);
-			bool nextBoxCanFindGem = randProb == 1 && GameData.CheckCanWinBigMold();
-			if(nextBoxCanFindGem)
+			bool awardGem = randProb == 1 && GameData.CheckCanWinBigMold();
+			if(awardGem)
 			{
-				Vector3 positionAdvice = new Vector3(0.0f, 0.32f, 0.0f);
-				EffectsManager.Instance.AddGemCoin(gameObject.transform.position + positionAdvice, 1, 0.5f);
+				Vector3 gemOffset = new Vector3(0.0f, 0.32f, 0.0f);
+				EffectsManager.Instance.AddGemCoin(gameObject.transform.position + gemOffset, 1, 0.5f);
 				EffectsManager.Instance.ShakeEffect(CameraManager.ShakeTypes.MoreDown, 0.008f, 0.11f, 0.0f, 0.0f);
 				GameAudioManager.Instance.PlaySound("Interface/get_diamond", 0.75f);
 				AchievementsManager.Instance.AddStep("TapTapGem");

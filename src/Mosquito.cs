@@ -124,10 +124,10 @@ public class Mosquito : MonoBehaviour
     {
         // This points from the target back to the mosquito, so the look rotation faces away from
         // the wander point.
-        Vector3 toTargetDir = rigidbody.position - m_kWanderPos;
-        if (toTargetDir.magnitude > 0f)
+        Vector3 fromTargetDir = rigidbody.position - m_kWanderPos;
+        if (fromTargetDir.magnitude > 0f)
         {
-            m_kRotToReach = Quaternion.LookRotation(toTargetDir);
+            m_kRotToReach = Quaternion.LookRotation(fromTargetDir);
         }
         rigidbody.rotation = Quaternion.Slerp(rigidbody.rotation, new Quaternion(0f, m_kRotToReach.y, 0f, m_kRotToReach.w), TimeManager.deltaTime * RotationSpeed);
     }

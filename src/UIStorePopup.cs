@@ -84,11 +84,11 @@ public class UIStorePopup : MonoBehaviour
 		};
 		
 		string language = LocalizationsManager.Instance.GetCurrentLanguage();
-		int s;
+		int iLanguage;
 		
-		if(language != null && languages.TryGetValue(language, out s))
+		if(language != null && languages.TryGetValue(language, out iLanguage))
 		{
-			switch(s)
+			switch(iLanguage)
 			{
 			case 0:
 				FreeButtonSprite.sprite = free_en;

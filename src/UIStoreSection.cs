@@ -128,8 +128,8 @@ public class UIStoreSection : MonoBehaviour
 		{
 			case BeastQuestDataLoader.CurrencyType.GEMS :
 				// The gem price is cut to int before it is compared with the balance and removed.
-				int num = (int)helperCosts[id];
-				if(num > (int)GameData.Gems)
+				int iGemCost = (int)helperCosts[id];
+				if(iGemCost > GameData.Gems)
 				{
 					storePopup.SetStoreType( UIStorePopup.StoreTypes.Gems );
 					return;
