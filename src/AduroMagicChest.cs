@@ -42,7 +42,7 @@ public class AduroMagicChest : MonoBehaviour
 		m_pAura = transform.FindChild("aura").gameObject;
 		m_pInnerAura = transform.FindChild("treasure_chest_model/inner_aura").gameObject; 
 		m_pGfxModel = transform.FindChild("treasure_chest_model").gameObject;
-		m_pAnim = m_pGfxModel.gameObject.GetComponent<Animation>();
+		m_pAnim = m_pGfxModel.GetComponent<Animation>();
 		// Adds 0 to 0.4 seconds of random offset so chests don't all run the cull check in the
 		// same frame.
 		m_fUpdateTimer = TimeManager.Instance.MasterSource.TotalTime + Random.Range(0, 5) * 0.1f;

@@ -23,8 +23,7 @@ public class AmuletOfGold : ArtifactBehaviour
 		if (m_fGoldBoost <= 0)
 			return 0;
 		// Bonus only, rounded up: 250 gold at boost 10 gives 25; 7 gives 1.
-		int iValue = Mathf.CeilToInt(iFromValue * m_fGoldBoost * 0.01f);
-		return iValue;
+		return Mathf.CeilToInt(iFromValue * m_fGoldBoost * 0.01f);
 	}
 
 }

@@ -29,15 +29,13 @@ public class AmuletOfTheExplorer : ArtifactBehaviour
 		if (m_fGoldBoost <= 0)
 			return 0;
 		// Percent bonus, rounded up: 120 at boost 5 gives 6.
-		int iValue = Mathf.CeilToInt(iFromValue * m_fGoldBoost * 0.01f);
-		return iValue;
+		return Mathf.CeilToInt(iFromValue * m_fGoldBoost * 0.01f);
 	}
 	
 	public  static int CalculateXpIncrease(int iFromValue)
 	{
 		if (m_fXpBoost <= 0)
 			return 0;
-		int iValue = Mathf.CeilToInt(iFromValue * m_fXpBoost * 0.01f);
-		return iValue;
+		return Mathf.CeilToInt(iFromValue * m_fXpBoost * 0.01f);
 	}
 }

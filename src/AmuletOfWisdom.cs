@@ -23,7 +23,6 @@ public class AmuletOfWisdom : ArtifactBehaviour
 		// A zero or negative boost gives no bonus, never a reduction.
 		if (m_fXpBoost <= 0)
 			return 0;
-		int iValue = Mathf.CeilToInt(iFromValue * m_fXpBoost * 0.01f);
-		return iValue;
+		return Mathf.CeilToInt(iFromValue * m_fXpBoost * 0.01f);
 	}
 }

@@ -152,17 +152,15 @@ public class Arrow : MonoBehaviour {
 		if(Used)
 			return;
 
-		Vector3 prevPos1 = prevPos;
 		// Traces from the last position to a point 1.2 units down the local Y axis, taken as the
 		// tip, so the whole path covered this frame is tested.
 		Vector3 curPos = rigidbody.transform.TransformPoint(Vector3.up * -1.2f); 
 		Vector3 dir = (curPos - prevPos);
 		
 		Vector3 posDir = dir.normalized;
-		Ray ray = new Ray(prevPos1, posDir);
-		Debug.DrawRay(prevPos1, dir, Color.red, 1.0f);
+		Debug.DrawRay(prevPos, dir, Color.red, 1.0f);
 
-		RaycastHit[] hits = WorldGame.Instance.ArrowRaycast(prevPos1, posDir, dir.magnitude);
+		RaycastHit[] hits = WorldGame.Instance.ArrowRaycast(prevPos, posDir, dir.magnitude);
 		
 		// The next trace starts from the body position, not from the tip point.
 		prevPos = rigidbody.position;

@@ -73,7 +73,7 @@ public class Beatle : MonoBehaviour
 		QuestManager.Instance.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.ScareBeetles);
 		Tapped = true;
 		// Escape target is 3 units ahead and 10 units up from where it was tapped.
-		m_kGotoPos = gameObject.transform.position + transform.transform.forward*3.0f + Vector3.up*10.0f;
+		m_kGotoPos = gameObject.transform.position + transform.forward*3.0f + Vector3.up*10.0f;
 		m_fTappedTime = TimeManager.time;
 		
 		if (KillEffectPrefab != null)
@@ -88,13 +88,12 @@ public class Beatle : MonoBehaviour
 	
 		// Range(0, ratio) excludes the upper bound, so a gem is possible one time in ratio; with a
 		// ratio of 1 or less the roll is never 1 and no gem is given.
-		int num = UnityEngine.Random.Range(0, gemChanceRatio);
-		bool awardGem = num == 1 && GameData.CheckCanWinBigMold();
+		int iRoll = UnityEngine.Random.Range(0, gemChanceRatio);
+		bool awardGem = iRoll == 1 && GameData.CheckCanWinBigMold();
 		if( awardGem )
 		{
-			Vector3 explosionBasePos = new Vector3(0.0f, 0.0f, 0.0f);
 			//gem
-			EffectsManager.Instance.AddGemCoin(gameObject.gameObject.transform.position + explosionBasePos, 1, 0.5f);
+			EffectsManager.Instance.AddGemCoin(gameObject.transform.position, 1, 0.5f);
 			EffectsManager.Instance.ShakeEffect(CameraManager.ShakeTypes.MoreDown, 0.008f, 0.11f, 0.0f, 0.0f);
 			//sound
 			GameAudioManager.Instance.PlaySound("Interface/get_diamond", 0.75f);
@@ -106,7 +105,7 @@ public class Beatle : MonoBehaviour
 		{
 			//money rocks
 			GameAudioManager.Instance.PlaySound("World/money_rocks", 0.5f);
-			EffectsManager.Instance.AddCoin(gameObject.gameObject.transform.position, 1, 0.3f);
+			EffectsManager.Instance.AddCoin(gameObject.transform.position, 1, 0.3f);
 			// Base coin reward is 2 or 3 before the multiplier; experience below is 3 to 5.
 			int reward = UnityEngine.Random.Range(2,4);
 			reward = GameData.ApplyCoinsMultiplier(reward);

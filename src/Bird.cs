@@ -28,8 +28,6 @@ public class Bird : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		float dist = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - transform.position);
-		
 		if (gfxMdl.activeSelf)//if gfxModel is visible
 		{
 			var curTime = TimeManager.Instance.MasterSource.TotalTime;

@@ -224,7 +224,6 @@ public class CharacterScriptedMovement : MonoBehaviour
                 else
                 {
                     //Face the direction we are moving in
-                    float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
                     transform.forward = startDirection;
                 }
 

@@ -50,9 +50,7 @@ public class FishData : MonoBehaviour {
 
 	public static string GetLocaleString( FishTypes eType )
 	{
-		string s = eType.ToString();
-		string ret = LocalizationsManager.GetLocaleString (s);
-		return ret;
+		return LocalizationsManager.GetLocaleString (eType.ToString());
 	}
 
 	public string GetFishName()
@@ -134,10 +132,7 @@ public class FishData : MonoBehaviour {
 			f = 0.65f;
 		}
 
-		Vector3 s = new Vector3(f,f,f);
-
-
-		return s;
+		return new Vector3(f,f,f);
 	}
 
 }

@@ -55,7 +55,6 @@ public class PlayerInputs : MonoBehaviour
         // Time comes from the master time source, so tilt smoothing follows that clock rather than
         // Unity's frame time.
         float delta = TimeManager.Instance.MasterSource.DeltaTime;
-        float timeTotal = TimeManager.Instance.MasterSource.TotalTime;
         // Blend factor for exponential smoothing, clamped to 1 so a long frame sets tilt to the
         // raw value instead of overshooting; at 60 per second and 1/120 s frames it is 0.5.
         float blend01 = tiltSmooth * delta;
@@ -71,7 +70,7 @@ public class PlayerInputs : MonoBehaviour
 
         #endregion
 
-        #region inputdera
+        #region input
         if (Input.touchCount > 0)
         {
             var touch0 = Input.GetTouch(0);
