@@ -39,8 +39,8 @@ public class CharacterScriptedMovement : MonoBehaviour
     protected bool handleRotation = true;
 
     //To remeber actions that have been taken
-    protected bool actionTaken;
-    protected bool actionTakenTwo;
+    protected bool idleSent;
+    protected bool rotationStarted;
 
     /// <summary>
     /// Are we currently being moved in the level?
@@ -70,8 +70,8 @@ public class CharacterScriptedMovement : MonoBehaviour
     /// <param name="pWhere"></param>
     public void OnSetScriptedMovement(Transform pWho, Transform pWhere)
     {
-        actionTaken = false;
-        actionTakenTwo = false;
+        idleSent = false;
+        rotationStarted = false;
         pWho.position = pWhere.position;
         pWho.rotation = pWhere.rotation;
 
@@ -117,8 +117,8 @@ public class CharacterScriptedMovement : MonoBehaviour
                                       bool _handleRotation
                                     )
     {
-        actionTaken = false;
-        actionTakenTwo = false;
+        idleSent = false;
+        rotationStarted = false;
         // With no easing the character snaps into place and any move still running is ended, so
         // Update does not pull it back toward the old target.
         if (_easingType == CameraManager.EasingTypes.None)
@@ -200,9 +200,9 @@ public class CharacterScriptedMovement : MonoBehaviour
                 {
                     // Runs once per move, on the first frame the eased value passes rotateAtTime;
                     // the reset flags in OnSetScriptedMovement let a new move run it again.
-                    if (!actionTakenTwo)
+                    if (!rotationStarted)
                     {
-                        actionTakenTwo = true;
+                        rotationStarted = true;
                         easingStartTimeRotation = time;
                         float timePass = time - easingStartTime;
                         // The rotation phase gets only the time left of the move, so it ends with
@@ -230,11 +230,11 @@ public class CharacterScriptedMovement : MonoBehaviour
             }
             
             //If we are idling at finish, and we are finished moving
-            if (idleAtFinish && lerpValue >= idleAtFinishTime && !actionTaken)
+            if (idleAtFinish && lerpValue >= idleAtFinishTime && !idleSent)
             {
                 //have the character idle at the end of the scripted movement
                 characterAnim.SendMessage("OnIdle");
-                actionTaken = true;
+                idleSent = true;
             }
 
             //If our percentage is greater than 1

@@ -143,18 +143,18 @@ public class PlayerInputs : MonoBehaviour
 
 
         // Magnitude of the delta vector
-        float delta2DVec = Mathf.Sqrt((deltaX * deltaX) + (deltaY * deltaY));
+        float delta2DMag = Mathf.Sqrt((deltaX * deltaX) + (deltaY * deltaY));
 
         // Calculate the swipe direction
         SwipeDirections swipeDir = SwipeDirections.None;
 
         // Reset the start time once the swipe is large enough
-        if (delta2DVec > beginInputZone * 0.5f)
+        if (delta2DMag > beginInputZone * 0.5f)
         {
             touchInputStartTime = -1;
         }
 
-        if (delta2DVec > beginInputZone)
+        if (delta2DMag > beginInputZone)
         {
 
             float absDeltaX = Mathf.Abs(deltaX);
@@ -218,7 +218,7 @@ public class PlayerInputs : MonoBehaviour
 
         // Fires once, on the frame the total distance first reaches endInputZone; deltaMag holds
         // the previous frame's distance.
-        if ((deltaMag < endInputZone) && (delta2DVec >= endInputZone))
+        if ((deltaMag < endInputZone) && (delta2DMag >= endInputZone))
         {
             // A repeated direction within the same stroke is not sent again.
             if (swipeDir != prevSwipeDir)
@@ -234,7 +234,7 @@ public class PlayerInputs : MonoBehaviour
 
             // Zeroing the distance here stores 0 in deltaMag, so the next stroke can cross the
             // threshold again.
-            delta2DVec = 0;
+            delta2DMag = 0;
 
             lastTouchTime = -1;
             deltaX = deltaY = 0;
@@ -244,7 +244,7 @@ public class PlayerInputs : MonoBehaviour
 
         #endregion
 
-        deltaMag = delta2DVec;
+        deltaMag = delta2DMag;
     }
 
     void Awake()
