@@ -138,8 +138,8 @@ public class DialogsManager : MonoBehaviour {
 		StartCoroutine (SetTextDelayed (text, strDialog));
 		go.SetActive (true);
 		
-		// True for a story line opening a chain and for the first character line, since
-		// DialogCount is 0 or 1 then.
+		// True while DialogCount is 1: on the first character line of a chain, and on a story line
+		// that follows just that one character line.
 		if (DialogCount - 1 == 0)
 			go.transform.FindChild ("animation").GetComponent<Animation>().Play ();
 		
