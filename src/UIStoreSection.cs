@@ -134,11 +134,11 @@ public class UIStoreSection : MonoBehaviour
 					storePopup.SetStoreType( UIStorePopup.StoreTypes.Gems );
 					return;
 				}
-				GameData.RemoveGems((int)helperCosts[id],true);
+				GameData.RemoveGems(iGemCost,true);
 				
 				if(BeastQuest_OmniataManager.Instance != null)
 				{
-					BeastQuest_OmniataManager.Instance.TrackSoftPurchase("buyHelper", id, "gems", (int)helperCosts[id]);
+					BeastQuest_OmniataManager.Instance.TrackSoftPurchase("buyHelper", id, "gems", iGemCost);
 				}
 					
 						break;
